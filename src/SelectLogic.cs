@@ -1,0 +1,13 @@
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+public class SelectLogic : MonoBehaviour {
+
+	void Start () {
+		
+	}
+	
+	void Update () {
+		
+	}
+}

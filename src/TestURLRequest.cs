@@ -1,0 +1,14 @@
+using UnityEngine;
+using UnityEngine.Networking;
+
+public class TestURLRequest : MonoBehaviour
+{
+	void Start ()
+    {
+	}
+	
+	void Update ()
+    {
+		
+	}
+}
