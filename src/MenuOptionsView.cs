@@ -1,5 +1,4 @@
 using DG.Tweening;
-using ScrollFeed.Display;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;

@@ -1,9 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using ScrollFeed.Display;
-using ScrollFeed.Data;
-using ScrollFeed.Sample;
 using DG.Tweening;
 
 /// <summary>

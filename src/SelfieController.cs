@@ -61,8 +61,7 @@ public class SelfieController : MonoBehaviour, IMediaGenerator
             filename + "_thumbnail",
             thumbWidth,
             OnPictureTaken,
-            OnSaveError,
-            hasShutter : false
+            OnSaveError
         );
 
         // These paths assume the camera adds ".jpg" to each file name. Delete and Share use them.

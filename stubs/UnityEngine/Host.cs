@@ -39,6 +39,11 @@ namespace UnityEngine
         /// <summary>APP_GALLERY_PATH: the device gallery folder that NativeGallery saves into.</summary>
         public static string GalleryPath;
 
+        /// <summary>Debug lines logged since the last Reset (errors start "Error: ", exceptions "Exception: ").</summary>
+        public static readonly List<string> LogLines = new List<string>();
+        /// <summary>URLs passed to Application.OpenURL since the last Reset.</summary>
+        public static readonly List<string> OpenedUrls = new List<string>();
+
         /// <summary>Device work at the start of a frame, before the scripts' updates (webcam, video clock).</summary>
         public static event Action BeforeUpdate;
         /// <summary>Plug-ins' per-frame work after the scripts' updates (tweens).</summary>
@@ -92,6 +97,22 @@ namespace UnityEngine
             Engine.EndOfFrame();
         }
 
+        /// <summary>
+        /// Turns a new root object into a prefab: outside every scene, no lifecycle runs on it; Instantiate gives
+        /// a live copy in the active scene. Call it before adding components; objects parented under it join it.
+        /// </summary>
+        public static GameObject MakePrefab(GameObject gameObject)
+        {
+            gameObject.MoveToScene(null);
+            return gameObject;
+        }
+
+        /// <summary>The app goes to the background (true) or comes back (false): OnApplicationPause runs.</summary>
+        public static void Pause(bool paused)
+        {
+            Engine.Pause(paused);
+        }
+
         /// <summary>Runs frames of the given length for some seconds.</summary>
         public static void Run(float seconds, float frameSeconds = 1f / 30f)
         {
@@ -117,6 +138,11 @@ namespace UnityEngine
             SystemBrightness = 128;
             WindowBrightness = -1f;
             HostMap = null;
+            lock (LogLines)
+            {
+                LogLines.Clear();
+            }
+            OpenedUrls.Clear();
             Cleared?.Invoke();
         }
     }

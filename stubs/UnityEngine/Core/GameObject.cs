@@ -1,0 +1,277 @@
+// Stand-in for Unity: UnityEngine.GameObject — components, activation, scene membership.
+using System;
+using System.Collections.Generic;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+    public sealed class GameObject : Object
+    {
+        internal readonly List<Component> Components = new List<Component>();
+        internal SceneData SceneData;
+        /// <summary>Part of a prefab (or of a copy being built): outside every scene, no lifecycle runs.</summary>
+        internal bool InPrefab;
+        /// <summary>Whether the lifecycle last saw this object active (OnEnable sent to its components).</summary>
+        private bool _live;
+        private bool _activeSelf = true;
+
+        public string tag = "Untagged";
+
+        public GameObject() : this("New Game Object")
+        {
+        }
+
+        public GameObject(string name, params Type[] components)
+        {
+            this.name = name;
+            bool rect = Array.IndexOf(components, typeof(RectTransform)) >= 0;
+            Attach(rect ? new RectTransform() : new Transform());
+            InPrefab = Engine.Building;
+            if (!InPrefab)
+            {
+                SceneData = Engine.ActiveScene;
+                SceneData.Roots.Add(this);
+                _live = true;
+            }
+            foreach (Type type in components)
+            {
+                if (type != typeof(RectTransform))
+                {
+                    AddComponent(type);
+                }
+            }
+        }
+
+        public Transform transform
+        {
+            get { return (Transform)Components[0]; }
+        }
+
+        public GameObject gameObject
+        {
+            get { return this; }
+        }
+
+        public Scene scene
+        {
+            get { return new Scene(SceneData); }
+        }
+
+        public bool activeSelf
+        {
+            get { return _activeSelf; }
+        }
+
+        public bool activeInHierarchy
+        {
+            get { return ActiveChain && !InPrefab; }
+        }
+
+        /// <summary>Active itself and all its parents; searches of a prefab's children go by this.</summary>
+        private bool ActiveChain
+        {
+            get
+            {
+                Transform parent = transform.parent;
+                return _activeSelf && (parent == null || parent.gameObject.ActiveChain);
+            }
+        }
+
+        public void SetActive(bool value)
+        {
+            if (_activeSelf != value)
+            {
+                _activeSelf = value;
+                UpdateActivation();
+            }
+        }
+
+        public bool CompareTag(string value)
+        {
+            return tag == value;
+        }
+
+        public T AddComponent<T>() where T : Component
+        {
+            return (T)AddComponent(typeof(T));
+        }
+
+        /// <summary>Adds the component (and those its [RequireComponent] names); on an active object Awake and OnEnable run at once.</summary>
+        public Component AddComponent(Type type)
+        {
+            if (type == typeof(RectTransform))
+            {
+                return ToRectTransform();
+            }
+            if (type.IsDefined(typeof(DisallowMultipleComponent), true) && GetComponent(type) != null)
+            {
+                Debug.LogError("Can't add component '" + type.Name + "' to " + name + ": it allows only one.");
+                return null;
+            }
+            foreach (RequireComponent require in type.GetCustomAttributes(typeof(RequireComponent), true))
+            {
+                foreach (Type needed in require.Types)
+                {
+                    if (GetComponent(needed) == null)
+                    {
+                        AddComponent(needed);
+                    }
+                }
+            }
+            Component component = (Component)Activator.CreateInstance(type, true);
+            Attach(component);
+            if (_live)
+            {
+                Engine.Activate(component);
+            }
+            return component;
+        }
+
+        internal void Attach(Component component)
+        {
+            component.GameObjectRef = this;
+            Components.Add(component);
+        }
+
+        /// <summary>Replaces the plain Transform by a RectTransform that keeps its place in the hierarchy.</summary>
+        private RectTransform ToRectTransform()
+        {
+            if (transform is RectTransform existing)
+            {
+                return existing;
+            }
+            Transform old = transform;
+            RectTransform rect = new RectTransform { GameObjectRef = this };
+            rect.TakeOver(old);
+            Components[0] = rect;
+            old.IsDestroyed = true;
+            return rect;
+        }
+
+        public T GetComponent<T>()
+        {
+            return (T)(object)GetComponent(typeof(T));
+        }
+
+        /// <summary>The first component that is, derives from or implements the type.</summary>
+        public Component GetComponent(Type type)
+        {
+            foreach (Component c in Components)
+            {
+                if (type.IsInstanceOfType(c))
+                {
+                    return c;
+                }
+            }
+            return null;
+        }
+
+        public T[] GetComponents<T>()
+        {
+            List<T> found = new List<T>();
+            Collect(found, false, false);
+            return found.ToArray();
+        }
+
+        public T GetComponentInChildren<T>(bool includeInactive = false)
+        {
+            List<T> found = new List<T>();
+            Collect(found, true, includeInactive);
+            return found.Count > 0 ? found[0] : default(T);
+        }
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        {
+            List<T> found = new List<T>();
+            Collect(found, true, includeInactive);
+            return found.ToArray();
+        }
+
+        public T GetComponentInParent<T>()
+        {
+            for (Transform t = transform; t != null; t = t.parent)
+            {
+                if (t.gameObject.ActiveChain && t.gameObject.GetComponent(typeof(T)) is T found)
+                {
+                    return found;
+                }
+            }
+            return default(T);
+        }
+
+        /// <summary>Components of the type on this object and, if asked, its children in hierarchy order.</summary>
+        private void Collect<T>(List<T> found, bool children, bool includeInactive)
+        {
+            if (children && !includeInactive && !ActiveChain)
+            {
+                return;
+            }
+            foreach (Component c in Components)
+            {
+                if (c is T t)
+                {
+                    found.Add(t);
+                }
+            }
+            if (children)
+            {
+                foreach (Transform child in transform.Children)
+                {
+                    child.gameObject.Collect(found, true, includeInactive);
+                }
+            }
+        }
+
+        /// <summary>This object and its descendants, parents first.</summary>
+        internal IEnumerable<GameObject> Hierarchy()
+        {
+            yield return this;
+            foreach (Transform child in transform.Children.ToArray())
+            {
+                foreach (GameObject go in child.gameObject.Hierarchy())
+                {
+                    yield return go;
+                }
+            }
+        }
+
+        /// <summary>Sends OnEnable/OnDisable (and a first Awake) wherever activeInHierarchy changed below this object.</summary>
+        internal void UpdateActivation()
+        {
+            foreach (GameObject go in Hierarchy())
+            {
+                bool now = go.activeInHierarchy && !go.IsDestroyed;
+                if (now == go._live)
+                {
+                    continue;
+                }
+                go._live = now;
+                foreach (Component c in go.Components.ToArray())
+                {
+                    if (!now)
+                    {
+                        Engine.Deactivate(c, true);
+                    }
+                    else if (go._live)
+                    {
+                        // An Awake may have deactivated the object meanwhile: the rest wait for the next activation.
+                        Engine.Activate(c);
+                    }
+                }
+            }
+        }
+
+        /// <summary>Puts this root object (and its descendants) into a scene, or into none for a prefab.</summary>
+        internal void MoveToScene(SceneData target)
+        {
+            SceneData?.Roots.Remove(this);
+            target?.Roots.Add(this);
+            foreach (GameObject go in Hierarchy())
+            {
+                go.SceneData = target;
+                go.InPrefab = target == null;
+            }
+            UpdateActivation();
+        }
+    }
+}

@@ -1,0 +1,179 @@
+// Stand-in for Unity: UnityEngine.Video.VideoPlayer — a clock-driven player; nothing is decoded or shown.
+// Every video, whatever its url, is HostFrameCount frames at HostFrameRate frames per second (300 at 30,
+// i.e. 10 s, unless the host side sets them before the prepare). A prepare (Prepare, or Play on an
+// unprepared player) completes at the start of the next frame with prepareCompleted; from then on the
+// clock advances by Time.deltaTime each frame while playing, on an active and enabled player. At the end
+// loopPointReached is raised and playback stops on the last frame. Setting frame seeks; seekCompleted
+// follows on the next frame. Stop rewinds and unprepares.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Video
+{
+    public sealed class VideoPlayer : Behaviour
+    {
+        public delegate void EventHandler(VideoPlayer source);
+
+        /// <summary>Host side: the frame count of the videos prepared from now on.</summary>
+        public static ulong HostFrameCount = 300;
+        /// <summary>Host side: the frame rate of the videos prepared from now on.</summary>
+        public static float HostFrameRate = 30f;
+
+        private static readonly List<VideoPlayer> _tracked = new List<VideoPlayer>();
+        private readonly List<AudioSource> _audioSources = new List<AudioSource>();
+        private string _url;
+        private bool _preparing;
+        private bool _seeking;
+        private double _time;
+
+        public event EventHandler prepareCompleted;
+        public event EventHandler loopPointReached;
+        public event EventHandler seekCompleted;
+
+        /// <summary>Setting another url stops the player.</summary>
+        public string url
+        {
+            get { return _url; }
+            set
+            {
+                if (_url != value)
+                {
+                    Stop();
+                    _url = value;
+                }
+            }
+        }
+
+        public bool isPrepared { get; private set; }
+        public bool isPlaying { get; private set; }
+        /// <summary>0 until prepared.</summary>
+        public ulong frameCount { get; private set; }
+        /// <summary>0 until prepared.</summary>
+        public float frameRate { get; private set; }
+
+        /// <summary>The frame the clock is on; setting it seeks there.</summary>
+        public long frame
+        {
+            get
+            {
+                long current = (long)Math.Floor(_time * frameRate + 1e-6);
+                return frameCount == 0 ? 0 : Math.Min(current, (long)frameCount - 1);
+            }
+            set
+            {
+                long last = frameCount == 0 ? 0 : (long)frameCount - 1;
+                _time = frameRate == 0f ? 0 : Math.Clamp(value, 0, last) / (double)frameRate;
+                _seeking = true;
+                Track();
+            }
+        }
+
+        public void Prepare()
+        {
+            if (!isPrepared && !string.IsNullOrEmpty(_url))
+            {
+                _preparing = true;
+                Track();
+            }
+        }
+
+        public void Play()
+        {
+            isPlaying = true;
+            Prepare();
+        }
+
+        public void Pause()
+        {
+            isPlaying = false;
+        }
+
+        public void Stop()
+        {
+            isPlaying = false;
+            isPrepared = false;
+            _preparing = false;
+            _seeking = false;
+            _time = 0;
+            frameCount = 0;
+            frameRate = 0f;
+            _tracked.Remove(this);
+        }
+
+        public AudioSource GetTargetAudioSource(ushort trackIndex)
+        {
+            return trackIndex < _audioSources.Count ? _audioSources[trackIndex] : null;
+        }
+
+        /// <summary>The AudioSource that plays a track (the scene sets it).</summary>
+        public void SetTargetAudioSource(ushort trackIndex, AudioSource source)
+        {
+            while (_audioSources.Count <= trackIndex)
+            {
+                _audioSources.Add(null);
+            }
+            _audioSources[trackIndex] = source;
+        }
+
+        private void Track()
+        {
+            if (!_tracked.Contains(this))
+            {
+                _tracked.Add(this);
+            }
+        }
+
+        /// <summary>Host.BeforeUpdate: finishes prepares and seeks, advances the clocks.</summary>
+        internal static void Tick()
+        {
+            foreach (VideoPlayer player in _tracked.ToArray())
+            {
+                if (player == null)
+                {
+                    _tracked.Remove(player);
+                }
+                else if (player.enabled && player.gameObject.activeInHierarchy)
+                {
+                    player.Advance(Time.deltaTime);
+                }
+            }
+        }
+
+        internal static void Clear()
+        {
+            _tracked.Clear();
+            HostFrameCount = 300;
+            HostFrameRate = 30f;
+        }
+
+        private void Advance(float deltaTime)
+        {
+            if (_preparing)
+            {
+                _preparing = false;
+                isPrepared = true;
+                frameCount = HostFrameCount;
+                frameRate = HostFrameRate;
+                prepareCompleted?.Invoke(this);
+                return;
+            }
+            if (_seeking)
+            {
+                _seeking = false;
+                seekCompleted?.Invoke(this);
+            }
+            if (!isPlaying || !isPrepared)
+            {
+                return;
+            }
+            double length = frameCount / (double)frameRate;
+            _time += deltaTime;
+            if (_time >= length)
+            {
+                _time = length;
+                isPlaying = false;
+                loopPointReached?.Invoke(this);
+            }
+        }
+    }
+}
