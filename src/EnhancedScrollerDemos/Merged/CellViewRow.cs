@@ -16,9 +16,11 @@ namespace EnhancedScrollerDemos.Merged
         }
 
         /// <summary>
-        /// Cell i shows thumbnails[startIndex + i], or nothing past the end of the month. The
-        /// selection delegate is handed on only after the cell is bound, so rebinding a recycled
-        /// cell to an item with another selection state is not reported as a user's change.
+        /// Cell i shows thumbnails[startIndex + i], or nothing past the end of the month. A cell's
+        /// toggle listener writes the toggle into its bound item and reports it, so when a recycled
+        /// cell's toggle has to change for its new item, the cell is bound while inactive, with the
+        /// listener detached: rebinding is not taken as the user's choice, and an empty slot has no
+        /// item to write into.
         /// </summary>
         public void SetData(int groupIndex, ref List<Data> thumbnails, int startIndex, SelectionChangeDelegate selectionChanged, SelectionChangeDelegate selected)
         {
@@ -26,11 +28,22 @@ namespace EnhancedScrollerDemos.Merged
             {
                 int dataIndex = startIndex + i;
                 SingleCellView cell = _cells[i];
+                Data data = dataIndex < thumbnails.Count ? thumbnails[dataIndex] : null;
+                bool toggleChanges = cell._toggle.isOn != (data != null && data.IsSelected);
 
-                cell.SelectionChangeDelegate = null;
-                cell.SetData(dataIndex < thumbnails.Count ? thumbnails[dataIndex] : null, groupIndex, dataIndex);
+                if (toggleChanges)
+                {
+                    cell.gameObject.SetActive(false);
+                }
+
+                cell.SetData(data, groupIndex, dataIndex);
                 cell.SelectionChangeDelegate = selectionChanged;
                 cell.OpenDelegate = selected;
+
+                if (toggleChanges)
+                {
+                    cell.gameObject.SetActive(true);
+                }
             }
         }
 

@@ -119,12 +119,45 @@ namespace UnityEngine
                 }
             }
             Component component = (Component)Activator.CreateInstance(type, true);
+            FillSerializedDefaults(component);
             Attach(component);
             if (_live)
             {
                 Engine.Activate(component);
             }
             return component;
+        }
+
+        /// <summary>
+        /// Gives null serialized fields the values a scene's serializer would: an empty string, list
+        /// or array, or a new instance of a serializable class (UnityEvents among them).
+        /// </summary>
+        private static void FillSerializedDefaults(Component component)
+        {
+            for (Type type = component.GetType(); type.Assembly != typeof(Object).Assembly; type = type.BaseType)
+            {
+                foreach (System.Reflection.FieldInfo field in type.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                {
+                    Type fieldType = field.FieldType;
+                    bool serialized = (field.IsPublic || field.IsDefined(typeof(SerializeField), true)) && !field.IsNotSerialized;
+                    if (!serialized || field.GetValue(component) != null || typeof(Object).IsAssignableFrom(fieldType) || fieldType.IsInterface || fieldType.IsAbstract)
+                    {
+                        continue;
+                    }
+                    if (fieldType == typeof(string))
+                    {
+                        field.SetValue(component, string.Empty);
+                    }
+                    else if (fieldType.IsArray)
+                    {
+                        field.SetValue(component, Array.CreateInstance(fieldType.GetElementType(), 0));
+                    }
+                    else if ((fieldType.IsSerializable || (fieldType.IsGenericType && fieldType.GetGenericTypeDefinition() == typeof(List<>))) && fieldType.IsClass && !typeof(Delegate).IsAssignableFrom(fieldType) && fieldType.GetConstructor(Type.EmptyTypes) != null)
+                    {
+                        field.SetValue(component, Activator.CreateInstance(fieldType));
+                    }
+                }
+            }
         }
 
         internal void Attach(Component component)
