@@ -824,8 +824,8 @@ public class FeedController : MonoBehaviour
     }
 
     /// <summary>
-    /// The stored ids are cleared now. The in-memory list is cleared and the items rebuilt one
-    /// tenth of a second later.
+    /// The stored ids are cleared now. The old items are destroyed, the in-memory list cleared and
+    /// the items rebuilt one tenth of a second later.
     /// </summary>
     public void RestoreFeeds()
     {
@@ -840,6 +840,7 @@ public class FeedController : MonoBehaviour
     {
         yield return new WaitForSeconds(0.1f);
         deletedFeedsIdList.Clear();
+        _feedItemList.ForEach(item => Destroy(item.gameObject));
         _feedItemList.Clear();
         PopulateFeedItems();       
     }

@@ -58,9 +58,16 @@ namespace UnityEngine
             CoroutineRunner.Resume(false);
         }
 
-        /// <summary>WaitForEndOfFrame resumes, due destroys, finishing scene loads and unloads.</summary>
+        /// <summary>OnRenderObject (the frame is drawn), WaitForEndOfFrame resumes, due destroys, finishing scene loads and unloads.</summary>
         internal static void EndOfFrame()
         {
+            foreach (Component c in _awoken.ToArray())
+            {
+                if (c.EnableSent && !c.IsDestroyed)
+                {
+                    Call(c, "OnRenderObject");
+                }
+            }
             CoroutineRunner.Resume(true);
             foreach (KeyValuePair<Object, float> pending in _destroys.ToArray())
             {
