@@ -132,6 +132,7 @@ public class TipController : MonoBehaviour
 
         currentTip++;
         if (currentTip < 3) ShowCurrentTip();
+        else Object.FindObjectOfType<FeedController>().OpenAvailable = true;
     }
 
     public void Cancel()

@@ -356,11 +356,12 @@ public class FeedTests : HostTest
         _tips.CancelTip();
         Assert.False(_menu.IsOpen);
         Assert.True(_tips._tipList[2].activeSelf);
-        _tips.CancelTip();
+        Host.Run(4.9f);
         Assert.False(cancel.activeSelf);
+        Assert.False(_feed.OpenAvailable);
+        Host.Run(0.2f);
+        Assert.False(_tips._tipList[2].activeSelf);
         Assert.True(_feed.OpenAvailable);
-        Host.Run(0.5f);
-        Assert.Equal(0f, _tips._tipList[2].GetComponent<CanvasGroup>().alpha, 2);
 
         NewSession();
         BuildFeed();
