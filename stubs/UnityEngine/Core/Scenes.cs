@@ -42,16 +42,6 @@ namespace UnityEngine.SceneManagement
             get { return Data != null && Data.Loaded; }
         }
 
-        public bool IsValid()
-        {
-            return Data != null;
-        }
-
-        public GameObject[] GetRootGameObjects()
-        {
-            return Data.Roots.ToArray();
-        }
-
         public static bool operator ==(Scene a, Scene b)
         {
             return a.Data == b.Data;

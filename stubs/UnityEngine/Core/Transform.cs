@@ -23,16 +23,6 @@ namespace UnityEngine
             get { return _parent == null ? this : _parent.root; }
         }
 
-        public int childCount
-        {
-            get { return Children.Count; }
-        }
-
-        public Transform GetChild(int index)
-        {
-            return Children[index];
-        }
-
         public IEnumerator GetEnumerator()
         {
             return Children.ToArray().GetEnumerator();
