@@ -18,7 +18,7 @@ public class CameraTests : HostTest
     [Fact]
     public void MirrorPreviewShowsUprightMirroredWebcamPausesResumesAndSurvivesNoDevice()
     {
-        HostWebcam.RotationAngle = 90;
+        Host.WebcamRotationAngle = 90;
         FrontCamera camera = MakeCamera(out RawImage image, out AspectRatioFitter fitter);
         Host.Run(0.1f);
         WebCamTexture webcam = Assert.IsType<WebCamTexture>(image.texture);

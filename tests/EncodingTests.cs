@@ -94,20 +94,20 @@ public class EncodingTests : HostTest
         Assert.Equal(("006", "24"), (screen._frames.text, screen._fpsText.text));
         screen.StartEncoding();
         Assert.False(screen._canvas.interactable);
-        Assert.True(StepUntil(() => HostRecords.Movies.Count == 1));
+        Assert.True(StepUntil(() => Host.Movies.Count == 1));
         string log = screen._log.text;
         Assert.Contains("COMMAND", log);
         Assert.Contains("-y -framerate 24 -f image2 -i " + Path.Combine(copies, "video_%0d.jpg") + " -frames:v 6", log);
         Assert.Contains("Success!", log);
         Assert.Matches("6 frames at 24 FPS took \\d+ ms", log);
         Assert.True(screen._canvas.interactable);
-        string movie = HostRecords.Movies[0];
+        string movie = Host.Movies[0];
         Assert.StartsWith("file://" + Host.TemporaryCachePath, movie);
         Assert.True(new FileInfo(movie.Substring("file://".Length)).Length > 0);
 
         Directory.Delete(copies, true);
         screen.StartEncoding();
-        Assert.True(StepUntil(() => HostRecords.Movies.Count == 2));
+        Assert.True(StepUntil(() => Host.Movies.Count == 2));
         Assert.Contains("Failure!", screen._log.text);
         Assert.True(screen._canvas.interactable);
     }

@@ -184,12 +184,12 @@ public class FeedTests : HostTest
 
     private void DragPanelTo(float mouseY)
     {
-        HostInput.SetMouse(new Vector2(500, 100), true);
+        Host.SetMouse(new Vector2(500, 100), true);
         _feed.StartDrag();
-        HostInput.SetMouse(new Vector2(500, mouseY), true);
+        Host.SetMouse(new Vector2(500, mouseY), true);
         Host.Step();
         _feed.StopDrag();
-        HostInput.SetMouse(new Vector2(500, mouseY), false);
+        Host.SetMouse(new Vector2(500, mouseY), false);
         Host.Run(0.5f);
     }
 

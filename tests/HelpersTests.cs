@@ -162,19 +162,19 @@ public class HelpersTests : HostTest
         panel.position = new Vector3(200f, 300f, 0f);
         TestPanelHit hit = Make<TestPanelHit>("Hit");
         hit._rectTransform = panel;
-        HostInput.SetMouse(new Vector2(250f, 275f), true);
+        Host.SetMouse(new Vector2(250f, 275f), true);
         Host.Step();
         Assert.Contains("HIT!!", Host.LogLines);
-        HostInput.SetMouse(new Vector2(251f, 300f), false);
+        Host.SetMouse(new Vector2(251f, 300f), false);
         Assert.False(hit.CheckMouseHitRectTransform(panel));
 
         OrientationCheck orientation = Make<OrientationCheck>("Orientation");
         orientation.DefaultOrientation = ScreenOrientation.LandscapeRight;
-        HostInput.SetDeviceOrientation(DeviceOrientation.LandscapeLeft);
+        Host.SetDeviceOrientation(DeviceOrientation.LandscapeLeft);
         Assert.Equal(ScreenOrientation.Landscape, orientation.PhoneOrientation);
-        HostInput.SetDeviceOrientation(DeviceOrientation.PortraitUpsideDown);
+        Host.SetDeviceOrientation(DeviceOrientation.PortraitUpsideDown);
         Assert.Equal(ScreenOrientation.PortraitUpsideDown, orientation.PhoneOrientation);
-        HostInput.SetDeviceOrientation(DeviceOrientation.FaceUp);
+        Host.SetDeviceOrientation(DeviceOrientation.FaceUp);
         Assert.Equal(ScreenOrientation.LandscapeRight, orientation.PhoneOrientation);
     }
 }

@@ -132,11 +132,11 @@ public class MenuTests : HostTest
         Assert.Equal(1f, Alpha(_controller._selfie));
         Assert.False(_menu.IsOpen);
 
-        HostInput.PressKey(KeyCode.RightArrow);
+        Host.PressKey(KeyCode.RightArrow);
         Host.Run(0.3f);
-        HostInput.PressKey(KeyCode.RightArrow);
+        Host.PressKey(KeyCode.RightArrow);
         Host.Run(0.3f);
-        HostInput.PressKey(KeyCode.LeftArrow);
+        Host.PressKey(KeyCode.LeftArrow);
         Host.Run(0.3f);
         Assert.Equal(new[] { AppMode.Timelapse, AppMode.Mirror, AppMode.Selfie, AppMode.Mirror, AppMode.Timelapse, AppMode.Mirror }, changes);
 

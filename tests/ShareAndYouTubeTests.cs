@@ -24,17 +24,17 @@ public class ShareAndYouTubeTests : HostTest
             int done = 0;
             CoroutineTools.StartCoroutine(Then(YouTube.DoPlayVideo("mirrorTip01"), () => done++));
             Assert.True(StepUntil(() => done == 1));
-            Assert.Equal(new[] { "https://media.example/media/1.mp4" }, HostRecords.Movies);
+            Assert.Equal(new[] { "https://media.example/media/1.mp4" }, Host.Movies);
 
             CoroutineTools.StartCoroutine(Then(VideoPlayerController.DoPlayVideo("browsSteps2"), () => done++));
             Assert.True(StepUntil(() => done == 2));
-            Assert.Equal("https://media.example/media/8.mp4", HostRecords.Movies.Last());
+            Assert.Equal("https://media.example/media/8.mp4", Host.Movies.Last());
 
-            HostRecords.Movies.Clear();
+            Host.Movies.Clear();
             CoroutineTools.StartCoroutine(Then(YouTube.DoPlayVideo("noSuchVideo"), () => done++));
             CoroutineTools.StartCoroutine(Then(VideoPlayerController.DoPlayVideo("noSuchVideo"), () => done++));
             Assert.True(StepUntil(() => done == 4));
-            Assert.Empty(HostRecords.Movies);
+            Assert.Empty(Host.Movies);
             Assert.DoesNotContain(Host.LogLines, line => line.StartsWith("Exception: "));
         }
     }

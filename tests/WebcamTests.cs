@@ -12,7 +12,7 @@ public class WebcamTests : HostTest
     [Fact]
     public void ManagerCopiesEachNewFrameUprightAndMirroredForFrontCameraRotated90()
     {
-        HostWebcam.RotationAngle = 90;
+        Host.WebcamRotationAngle = 90;
         int sizeChanges = 0;
         WebcamTextureManager manager = new WebcamTextureManager(() => sizeChanges++, true);
         Color32 blue = default;

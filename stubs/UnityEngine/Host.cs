@@ -43,6 +43,12 @@ namespace UnityEngine
         public static readonly List<string> LogLines = new List<string>();
         /// <summary>URLs passed to Application.OpenURL since the last Reset.</summary>
         public static readonly List<string> OpenedUrls = new List<string>();
+        /// <summary>Paths or URLs given to Handheld.PlayFullScreenMovie, in order.</summary>
+        public static readonly List<string> Movies = new List<string>();
+        /// <summary>How the simulated camera sensor is mounted: WebCamTexture.videoRotationAngle (0, 90, 180 or 270).</summary>
+        public static int WebcamRotationAngle;
+        /// <summary>WebCamTexture.videoVerticallyMirrored.</summary>
+        public static bool WebcamVerticallyMirrored;
 
         /// <summary>Device work at the start of a frame, before the scripts' updates (webcam, video clock).</summary>
         public static event Action BeforeUpdate;
@@ -113,6 +119,34 @@ namespace UnityEngine
             Engine.Pause(paused);
         }
 
+        /// <summary>Moves the mouse; pressing button 0 (held going from false to true) reads as down in the next frame.</summary>
+        public static void SetMouse(Vector2 position, bool held)
+        {
+            if (held && !Input.MouseHeld)
+            {
+                Input.MouseDownPending = true;
+            }
+            Input.MousePosition = position;
+            Input.MouseHeld = held;
+        }
+
+        /// <summary>Presses a key: Input.GetKeyDown(key) is true during the next frame.</summary>
+        public static void PressKey(KeyCode key)
+        {
+            Input.KeysDownPending.Add(key);
+        }
+
+        /// <summary>The fingers on the screen from now on (none clears them).</summary>
+        public static void SetTouches(params Touch[] touches)
+        {
+            Input.Touches = (Touch[])touches.Clone();
+        }
+
+        public static void SetDeviceOrientation(DeviceOrientation orientation)
+        {
+            Input.Orientation = orientation;
+        }
+
         /// <summary>Runs frames of the given length for some seconds.</summary>
         public static void Run(float seconds, float frameSeconds = 1f / 30f)
         {
@@ -143,6 +177,9 @@ namespace UnityEngine
                 LogLines.Clear();
             }
             OpenedUrls.Clear();
+            Movies.Clear();
+            WebcamRotationAngle = 0;
+            WebcamVerticallyMirrored = false;
             Cleared?.Invoke();
         }
     }

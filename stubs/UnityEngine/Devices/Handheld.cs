@@ -1,4 +1,4 @@
-// Stand-in for Unity: UnityEngine.Handheld. No movie plays: the request is recorded in HostRecords.Movies and
+// Stand-in for Unity: UnityEngine.Handheld. No movie plays: the request is recorded in Host.Movies and
 // logged, and the call returns at once.
 namespace UnityEngine
 {
@@ -21,7 +21,7 @@ namespace UnityEngine
 
         public static void PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode, FullScreenMovieScalingMode scalingMode)
         {
-            HostRecords.Movies.Add(path);
+            Host.Movies.Add(path);
             Debug.Log("Handheld.PlayFullScreenMovie: " + path);
         }
     }

@@ -1,5 +1,5 @@
 // Stand-in for Unity: UnityEngine.Input, Touch, TouchPhase and KeyCode. The state is what the host side sets
-// through HostInput; a press (mouse button or key) reads as "down" during the next frame only.
+// through Host (SetMouse, PressKey, SetTouches, SetDeviceOrientation); a press (mouse button or key) reads as "down" during the next frame only.
 using System.Collections.Generic;
 
 namespace UnityEngine

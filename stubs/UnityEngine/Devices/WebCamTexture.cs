@@ -2,7 +2,7 @@
 // ("front,back": a device of that name each, "front..." ones front-facing; "" for none). While playing, a new
 // frame arrives at the start of every frame: the image file named by Host.WebcamImage, else a generated
 // 640x480 test pattern that changes from frame to frame. Until the first frame the size is a 16x16
-// placeholder, as on devices. Rotation and vertical mirroring are what HostWebcam says.
+// placeholder, as on devices. Rotation and vertical mirroring are what Host says.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -75,8 +75,8 @@ namespace UnityEngine
         public string deviceName { get; set; }
         public bool isPlaying { get; private set; }
         public bool didUpdateThisFrame { get; private set; }
-        public int videoRotationAngle => HostWebcam.RotationAngle;
-        public bool videoVerticallyMirrored => HostWebcam.VerticallyMirrored;
+        public int videoRotationAngle => Host.WebcamRotationAngle;
+        public bool videoVerticallyMirrored => Host.WebcamVerticallyMirrored;
 
         /// <summary>Starts the device named by deviceName (the first device when none is named).</summary>
         public void Play()

@@ -1,5 +1,4 @@
-// Stand-in for Unity: UnityEngine.AudioClip and AudioSource. No sound is made; PlayOneShot records the clip in
-// HostRecords.Sounds.
+// Stand-in for Unity: UnityEngine.AudioClip and AudioSource. No sound is made.
 namespace UnityEngine
 {
     public class AudioClip : Object
@@ -18,10 +17,6 @@ namespace UnityEngine
 
         public void PlayOneShot(AudioClip clip)
         {
-            if (clip != null)
-            {
-                HostRecords.Sounds.Add(clip);
-            }
         }
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for Unity: UnityEngine.Video.VideoPlayer — a clock-driven player; nothing is decoded or shown.
-// Every video, whatever its url, is HostFrameCount frames at HostFrameRate frames per second (300 at 30,
-// i.e. 10 s, unless the host side sets them before the prepare). A prepare (Prepare, or Play on an
+// Every video, whatever its url, is 300 frames at 30 frames per second, i.e. 10 s. A prepare (Prepare, or Play on an
 // unprepared player) completes at the start of the next frame with prepareCompleted; from then on the
 // clock advances by Time.deltaTime each frame while playing, on an active and enabled player. At the end
 // loopPointReached is raised and playback stops on the last frame. Setting frame seeks; seekCompleted
@@ -14,10 +13,8 @@ namespace UnityEngine.Video
     {
         public delegate void EventHandler(VideoPlayer source);
 
-        /// <summary>Host side: the frame count of the videos prepared from now on.</summary>
-        public static ulong HostFrameCount = 300;
-        /// <summary>Host side: the frame rate of the videos prepared from now on.</summary>
-        public static float HostFrameRate = 30f;
+        private const ulong VideoFrameCount = 300;
+        private const float VideoFrameRate = 30f;
 
         private static readonly List<VideoPlayer> _tracked = new List<VideoPlayer>();
         private readonly List<AudioSource> _audioSources = new List<AudioSource>();
@@ -142,8 +139,6 @@ namespace UnityEngine.Video
         internal static void Clear()
         {
             _tracked.Clear();
-            HostFrameCount = 300;
-            HostFrameRate = 30f;
         }
 
         private void Advance(float deltaTime)
@@ -152,8 +147,8 @@ namespace UnityEngine.Video
             {
                 _preparing = false;
                 isPrepared = true;
-                frameCount = HostFrameCount;
-                frameRate = HostFrameRate;
+                frameCount = VideoFrameCount;
+                frameRate = VideoFrameRate;
                 prepareCompleted?.Invoke(this);
                 return;
             }
