@@ -32,8 +32,6 @@ public class CloudVisionRequest : MonoBehaviour
         public List<VisionAPIData.Landmark> landmarks;
     }
 
-    [SerializeField] private string _apiKey = Constants.GC_API_KEY;
-
     public event Action<AnnotateImageResponses> OnResponseSuccess;
     public event Action OnResponseError;
 
@@ -66,7 +64,7 @@ public class CloudVisionRequest : MonoBehaviour
         };
 
         string body = JsonConvert.SerializeObject(visionRequest, _requestSettings);
-        string uri = Constants.IMAGES_ANNOTATE_REQUEST_URL + Constants.API_KEY_PARAM + _apiKey;
+        string uri = Constants.IMAGES_ANNOTATE_REQUEST_URL + Constants.API_KEY_PARAM + Constants.GC_API_KEY;
 
         NetworkRequest networkRequest = new NetworkRequest(uri, body, _packetIndex++);
         networkRequest.Send();

@@ -1,9 +1,7 @@
-using UnityEngine;
-
 /// <summary>
-/// Controller of the ConfirmDetails screen.
+/// State shared with the ConfirmDetails screen.
 /// </summary>
-public class ConfirmController : MonoBehaviour
+public static class ConfirmController
 {
     /// <summary>
     /// Set while an answer is being edited from the details summary, so the question screen

@@ -103,8 +103,7 @@ public class GIFEncoder : MonoBehaviour, IEncoder
     }
 
     /// <summary>
-    /// GIF delays count hundredths of a second, so 30 ms is stored as 3. Repeat 0 loops forever,
-    /// and a negative Repeat plays once.
+    /// GIF delays count hundredths of a second, so 30 ms is stored as 3. Repeat 0 loops forever.
     /// </summary>
     private static void WriteGif(string path, List<Rgba32[]> frames, int width, int height, GIFConfig config)
     {
@@ -112,7 +111,7 @@ public class GIFEncoder : MonoBehaviour, IEncoder
 
         using (Image<Rgba32> gif = Image.LoadPixelData<Rgba32>(frames[0], width, height))
         {
-            gif.Metadata.GetGifMetadata().RepeatCount = (ushort)(config.Repeat < 0 ? 1 : config.Repeat);
+            gif.Metadata.GetGifMetadata().RepeatCount = (ushort)config.Repeat;
             gif.Frames.RootFrame.Metadata.GetGifMetadata().FrameDelay = frameDelay;
 
             for (int i = 1; i < frames.Count; i++)

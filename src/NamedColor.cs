@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// A colour with the id saved to prefs and the name shown to the user.
+/// A colour with the id saved to prefs and a name for the log.
 /// </summary>
 [System.Serializable]
 public class NamedColor

@@ -82,7 +82,7 @@ public class TouchAndClick : MonoBehaviour
     private void UpdatePinch(Vector2 first, Vector2 second)
     {
         Vector2 line = second - first;
-        float distance = (float)System.Math.Sqrt(line.x * line.x + line.y * line.y);
+        float distance = Vector2.Distance(first, second);
         float angle = (float)(System.Math.Atan2(line.y, line.x) * 180.0 / System.Math.PI);
         if (_lastPointerCount == 2 && _lastPinchDistance > 0f && OnPinchMoves != null)
         {

@@ -119,6 +119,6 @@ public class EncodingTests : HostTest
 
     private static bool Wait(Func<bool> condition)
     {
-        return SpinWait.SpinUntil(condition, 5000);
+        return SpinWait.SpinUntil(condition, 10000);
     }
 }

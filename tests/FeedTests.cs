@@ -1,4 +1,4 @@
-using System.Collections.Generic;
+using System.Collections.Concurrent;
 using System.Linq;
 using TMPro;
 using UnityEngine;
@@ -12,7 +12,7 @@ using Xunit;
 public class FeedTests : HostTest
 {
     private readonly WebServicesServer _server = new WebServicesServer();
-    private readonly List<string> _requests = new List<string>();
+    private readonly ConcurrentQueue<string> _requests = new ConcurrentQueue<string>();
     private FeedController _feed;
     private LoadingPanel _loading;
     private GameObject _failed;
@@ -25,7 +25,7 @@ public class FeedTests : HostTest
 
     public FeedTests()
     {
-        _server.Log = line => { lock (_requests) { _requests.Add(line); } };
+        _server.Log = _requests.Enqueue;
         _server.Start(0);
         NewSession();
     }
@@ -202,10 +202,7 @@ public class FeedTests : HostTest
         PlayerPrefs.Save();
         BuildFeed();
         Assert.True(StepUntil(() => Loaded(8)));
-        lock (_requests)
-        {
-            Assert.Contains(_requests, line => line.StartsWith("GET /api/entry/list?filters=face_oval,skin_dark,eye_shape_almond,eye_color_blue&time="));
-        }
+        Assert.Contains(_requests, line => line.StartsWith("GET /api/entry/list?filters=face_oval,skin_dark,eye_shape_almond,eye_color_blue&time="));
         FeedItem[] items = ShownItems();
         Assert.Equal(8, items.Length);
         Assert.All(items, item => Assert.Contains(item._data.mediaType, new[] { "video", "image" }));
@@ -260,7 +257,7 @@ public class FeedTests : HostTest
         closed.Dispose();
         Host.HostMap = "content.example,media.example=" + url;
         BuildFeed();
-        Assert.True(StepUntil(() => _failed.activeInHierarchy, 5f));
+        Assert.True(StepUntil(() => _failed.activeInHierarchy));
         Assert.True(_loading.gameObject.activeSelf);
         Assert.Empty(_feed._feedItemList);
     }

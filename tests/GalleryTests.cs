@@ -48,7 +48,7 @@ public class GalleryTests : HostTest
         Assert.Equal(0f, ((RectTransform)_gallery.transform).anchoredPosition.x, 2);
         Assert.False(_noData.activeSelf);
         Assert.Equal(new[] { "April 2024 1", "March 2024 2" }, Headers());
-        Assert.True(StepUntil(() => Cell(march15)?._image.texture != null, 3f));
+        Assert.True(StepUntil(() => new[] { april, march20, march15 }.All(name => Cell(name)?._image.texture != null)));
         Assert.Equal(12, Cell(april)._image.texture.width);
         Assert.Equal(14, Cell(march20)._image.texture.width);
         Assert.Equal(16, Cell(march15)._image.texture.width);
@@ -211,7 +211,7 @@ public class GalleryTests : HostTest
     private void Open(string name)
     {
         Cell(name)._open.onClick.Invoke();
-        Assert.True(StepUntil(() => Get<RawImage>(_preview, "_image").texture != null, 3f));
+        Assert.True(StepUntil(() => Get<RawImage>(_preview, "_image").texture != null));
         Host.Run(0.4f);
     }
 

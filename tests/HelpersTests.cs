@@ -54,7 +54,7 @@ public class HelpersTests : HostTest
                 new RequestGet(refused, (string s) => errors.Add("text " + s), e => errors.Add("new " + e));
                 new RequestGetOld(refused, (byte[] b) => errors.Add("bytes"), e => errors.Add("old " + e));
                 new RequestGetOld(server.BaseUrl + "/media/none.png", (string s) => errors.Add("text " + s), e => errors.Add("old404 " + e));
-                Assert.True(StepUntil(() => oldTexture != null && texture != null && notFound != null && oldText != null && anyErrors.Count == 3));
+                Assert.True(StepUntil(() => new object[] { text, bytes, texture, notFound, oldText, oldBytes, oldTexture }.All(r => r != null) && anyErrors.Count == 3));
                 Host.Run(0.1f);
 
                 Assert.Equal(File.ReadAllText(Path.Combine(Data, "media", "4.html")), text);

@@ -1,6 +1,7 @@
 // The host's part in the tests: fresh folders and engine state for each test, objects built the way
 // a scene holds them, scene-set fields filled, and frames run.
 using System;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Threading;
@@ -15,6 +16,7 @@ public abstract class HostTest : IDisposable
 
     protected HostTest()
     {
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         Host.PersistentDataPath = Path.Combine(Root, "data");
         Host.TemporaryCachePath = Path.Combine(Root, "cache");
         Host.StreamingAssetsPath = Path.Combine(Root, "streaming");

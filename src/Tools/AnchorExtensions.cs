@@ -46,11 +46,7 @@ public static class AnchorExtensions
     /// </summary>
     public static Vector2 ScreenSpaceToAnchorCoordinates(this RectTransform rt, Vector2 screenPosition)
     {
-        Vector2 parentMin;
-        Vector2 parentSize;
-        GetParentCanvasRect(rt, out parentMin, out parentSize);
-        Vector2 canvasPosition = Divide(screenPosition, new Vector2(Screen.width, Screen.height));
-        return Divide(canvasPosition - parentMin, parentSize);
+        return rt.CanvasAnchorCoordinatesToThisAnchorCoordinates(Divide(screenPosition, new Vector2(Screen.width, Screen.height)));
     }
 
     /// <summary>

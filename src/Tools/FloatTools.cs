@@ -1,3 +1,5 @@
+using UnityEngine;
+
 /// <summary>
 /// Float helpers for layout values, where a thousandth of a unit is no difference.
 /// </summary>
@@ -7,7 +9,7 @@ public static class FloatTools
 
     public static bool IsApproximately(float a, float b)
     {
-        return System.Math.Abs(a - b) < Tolerance;
+        return Mathf.Abs(a - b) < Tolerance;
     }
 
     /// <summary>
@@ -15,14 +17,6 @@ public static class FloatTools
     /// </summary>
     public static float Normalize(float value, float min, float max)
     {
-        if (value < min)
-        {
-            return min;
-        }
-        if (value > max)
-        {
-            return max;
-        }
-        return value;
+        return Mathf.Clamp(value, min, max);
     }
 }

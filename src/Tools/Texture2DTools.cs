@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Copies webcam frames into textures, mirrored or turned upright. Every method writes the whole
-/// target, resizes it first when its size is not the result's, and applies it.
+/// target, which the caller has sized for the result, and applies it.
 /// </summary>
 public static class Texture2DTools
 {
@@ -19,7 +19,6 @@ public static class Texture2DTools
 
     public static void CopyPixelsTo(WebCamTexture source, Texture2D target)
     {
-        FitSize(target, source.width, source.height);
         target.SetPixels32(source.GetPixels32());
         target.Apply();
     }
@@ -42,7 +41,6 @@ public static class Texture2DTools
                 result[y * width + x] = pixels[sourceY * width + sourceX];
             }
         }
-        FitSize(target, width, height);
         target.SetPixels32(result);
         target.Apply();
     }
@@ -87,16 +85,7 @@ public static class Texture2DTools
                 result[y * targetWidth + x] = pixels[sourceY * width + sourceX];
             }
         }
-        FitSize(target, targetWidth, targetHeight);
         target.SetPixels32(result);
         target.Apply();
-    }
-
-    private static void FitSize(Texture2D target, int width, int height)
-    {
-        if (target.width != width || target.height != height)
-        {
-            target.Resize(width, height);
-        }
     }
 }

@@ -47,8 +47,6 @@ namespace UnityEngine
         public static readonly List<string> Movies = new List<string>();
         /// <summary>How the simulated camera sensor is mounted: WebCamTexture.videoRotationAngle (0, 90, 180 or 270).</summary>
         public static int WebcamRotationAngle;
-        /// <summary>WebCamTexture.videoVerticallyMirrored.</summary>
-        public static bool WebcamVerticallyMirrored;
 
         /// <summary>Device work at the start of a frame, before the scripts' updates (webcam, video clock).</summary>
         public static event Action BeforeUpdate;
@@ -179,7 +177,6 @@ namespace UnityEngine
             OpenedUrls.Clear();
             Movies.Clear();
             WebcamRotationAngle = 0;
-            WebcamVerticallyMirrored = false;
             Cleared?.Invoke();
         }
     }

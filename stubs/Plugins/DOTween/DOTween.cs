@@ -58,12 +58,12 @@ namespace DG.Tweening
             return tween;
         }
 
-        /// <summary>Advances every playing top-level tween by this frame's time; tweens made by the callbacks of this pass start next frame.</summary>
+        /// <summary>Advances every running top-level tween by this frame's time; tweens made by the callbacks of this pass start next frame.</summary>
         private static void Update()
         {
             foreach (Tween tween in _tweens.ToArray())
             {
-                if (!tween.isActive || tween.isNested || !tween.isPlaying)
+                if (!tween.isActive || tween.isNested)
                 {
                     continue;
                 }
@@ -73,7 +73,7 @@ namespace DG.Tweening
                     tween.isActive = false;
                     continue;
                 }
-                tween.Advance(tween.isIndependentUpdate ? Time.unscaledDeltaTime : Time.deltaTime);
+                tween.Advance(Time.deltaTime);
             }
             _tweens.RemoveAll(tween => !tween.isActive || tween.isNested);
         }

@@ -64,9 +64,9 @@ namespace DG.Tweening
         }
 
         /// <summary>Kills the running tweens whose target is this component.</summary>
-        public static void DOKill(this Component target, bool complete = false)
+        public static void DOKill(this Component target)
         {
-            DOTween.Kill(target, complete);
+            DOTween.Kill(target);
         }
 
         private static Tweener Float(object target, DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)

@@ -18,10 +18,8 @@ namespace DG.Tweening
         internal float delay;
         internal float duration;
         internal Ease ease = Ease.OutQuad;
-        internal bool isIndependentUpdate;
         internal TweenCallback onComplete;
         internal bool isActive = true;
-        internal bool isPlaying = true;
         internal bool isNested;
         private float _position;
 
@@ -39,9 +37,10 @@ namespace DG.Tweening
             isActive = false;
         }
 
+        /// <summary>Tweens are never paused here: true until the tween completes or is killed.</summary>
         public bool IsPlaying()
         {
-            return isActive && isPlaying;
+            return isActive;
         }
 
         internal void Advance(float deltaTime)
@@ -111,7 +110,6 @@ namespace DG.Tweening
     public sealed class Sequence : Tween
     {
         private readonly List<KeyValuePair<float, Tween>> _children = new List<KeyValuePair<float, Tween>>();
-        private float _lastPosition;
 
         public Sequence Insert(float atPosition, Tween tween)
         {
@@ -119,18 +117,12 @@ namespace DG.Tweening
             int index = _children.FindIndex(child => child.Key > atPosition);
             _children.Insert(index < 0 ? _children.Count : index, new KeyValuePair<float, Tween>(atPosition, tween));
             duration = Math.Max(duration, atPosition + tween.delay + tween.duration);
-            _lastPosition = atPosition;
             return this;
         }
 
         public Sequence Append(Tween tween)
         {
             return Insert(duration, tween);
-        }
-
-        public Sequence Join(Tween tween)
-        {
-            return Insert(_lastPosition, tween);
         }
 
         internal override void Apply(float time, bool done)
@@ -162,28 +154,15 @@ namespace DG.Tweening
             return tween;
         }
 
-        /// <summary>True: the tween runs on unscaled time, independent of Time.timeScale.</summary>
+        /// <summary>Unscaled time is the same as scaled time here (Time.timeScale is always 1), so nothing changes.</summary>
         public static T SetUpdate<T>(this T tween, bool isIndependentUpdate) where T : Tween
         {
-            tween.isIndependentUpdate = isIndependentUpdate;
             return tween;
         }
 
         public static T OnComplete<T>(this T tween, TweenCallback action) where T : Tween
         {
             tween.onComplete = action;
-            return tween;
-        }
-
-        public static T Play<T>(this T tween) where T : Tween
-        {
-            tween.isPlaying = true;
-            return tween;
-        }
-
-        public static T Pause<T>(this T tween) where T : Tween
-        {
-            tween.isPlaying = false;
             return tween;
         }
     }

@@ -34,11 +34,6 @@ namespace Firebase.Analytics
             Host.Cleared += LoggedEvents.Clear;
         }
 
-        public static void LogEvent(string name)
-        {
-            LogEvent(name, new Parameter[0]);
-        }
-
         public static void LogEvent(string name, string parameterName, string parameterValue)
         {
             LogEvent(name, new Parameter(parameterName, parameterValue));

@@ -77,11 +77,11 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        internal readonly Type[] Types;
+        internal readonly Type Required;
 
         public RequireComponent(Type requiredComponent)
         {
-            Types = new[] { requiredComponent };
+            Required = requiredComponent;
         }
     }
 }

@@ -22,12 +22,6 @@ namespace UnityEngine
             get { return GameObjectRef.transform; }
         }
 
-        public string tag
-        {
-            get { return GameObjectRef.tag; }
-            set { GameObjectRef.tag = value; }
-        }
-
         internal override string GetName()
         {
             return GameObjectRef.name;
@@ -38,39 +32,19 @@ namespace UnityEngine
             GameObjectRef.name = value;
         }
 
-        public bool CompareTag(string value)
-        {
-            return GameObjectRef.CompareTag(value);
-        }
-
         public T GetComponent<T>()
         {
             return GameObjectRef.GetComponent<T>();
         }
 
-        public Component GetComponent(System.Type type)
+        public T GetComponentInChildren<T>()
         {
-            return GameObjectRef.GetComponent(type);
+            return GameObjectRef.GetComponentInChildren<T>();
         }
 
-        public T[] GetComponents<T>()
+        public T[] GetComponentsInChildren<T>()
         {
-            return GameObjectRef.GetComponents<T>();
-        }
-
-        public T GetComponentInChildren<T>(bool includeInactive = false)
-        {
-            return GameObjectRef.GetComponentInChildren<T>(includeInactive);
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-        {
-            return GameObjectRef.GetComponentsInChildren<T>(includeInactive);
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            return GameObjectRef.GetComponentInParent<T>();
+            return GameObjectRef.GetComponentsInChildren<T>();
         }
     }
 
@@ -117,11 +91,6 @@ namespace UnityEngine
                 return null;
             }
             return CoroutineRunner.Start(this, routine);
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            CoroutineRunner.Stop(this, routine);
         }
 
         public void StopCoroutine(Coroutine routine)

@@ -35,8 +35,6 @@ namespace UnityEngine
         private Action<AsyncOperation> _completed;
 
         public bool isDone { get; private set; }
-        public float progress { get; private set; }
-        public bool allowSceneActivation { get; set; } = true;
 
         /// <summary>Raised when the operation finishes; a handler added after that runs at once.</summary>
         public event Action<AsyncOperation> completed
@@ -59,7 +57,6 @@ namespace UnityEngine
         internal void Complete()
         {
             isDone = true;
-            progress = 1f;
             _completed?.Invoke(this);
         }
     }
@@ -68,7 +65,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour Owner;
-        internal readonly IEnumerator Routine;
         internal readonly Stack<IEnumerator> Stack = new Stack<IEnumerator>();
         internal object Wait;
         internal int WaitFrame;
@@ -78,7 +74,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             Owner = owner;
-            Routine = routine;
             Stack.Push(routine);
         }
     }
@@ -95,14 +90,11 @@ namespace UnityEngine
             return co;
         }
 
-        internal static void Stop(MonoBehaviour owner, object routine)
+        internal static void Stop(MonoBehaviour owner, Coroutine routine)
         {
-            foreach (Coroutine co in _running.ToArray())
+            if (routine != null && routine.Owner == owner)
             {
-                if (co.Owner == owner && (co == routine || co.Routine == routine))
-                {
-                    Finish(co);
-                }
+                Finish(routine);
             }
         }
 

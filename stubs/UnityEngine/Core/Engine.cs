@@ -16,7 +16,7 @@ namespace UnityEngine
 
         private static readonly List<Component> _awoken = new List<Component>();
         private static readonly List<Component> _starts = new List<Component>();
-        private static readonly List<KeyValuePair<Object, float>> _destroys = new List<KeyValuePair<Object, float>>();
+        private static readonly List<Object> _destroys = new List<Object>();
         private static readonly Dictionary<(Type, string), MethodInfo> _methods = new Dictionary<(Type, string), MethodInfo>();
 
         static Engine()
@@ -58,7 +58,7 @@ namespace UnityEngine
             CoroutineRunner.Resume(false);
         }
 
-        /// <summary>OnRenderObject (the frame is drawn), WaitForEndOfFrame resumes, due destroys, finishing scene loads and unloads.</summary>
+        /// <summary>OnRenderObject (the frame is drawn), WaitForEndOfFrame resumes, the destroys queued before, finishing scene loads and unloads.</summary>
         internal static void EndOfFrame()
         {
             foreach (Component c in _awoken.ToArray())
@@ -69,15 +69,13 @@ namespace UnityEngine
                 }
             }
             CoroutineRunner.Resume(true);
-            foreach (KeyValuePair<Object, float> pending in _destroys.ToArray())
+            Object[] due = _destroys.ToArray();
+            _destroys.Clear();
+            foreach (Object pending in due)
             {
-                if (pending.Value <= Time.time)
+                if (!pending.IsDestroyed)
                 {
-                    _destroys.Remove(pending);
-                    if (!pending.Key.IsDestroyed)
-                    {
-                        DestroyNow(pending.Key);
-                    }
+                    DestroyNow(pending);
                 }
             }
             SceneManager.FinishPending();
@@ -169,9 +167,9 @@ namespace UnityEngine
             }
         }
 
-        internal static void QueueDestroy(Object obj, float delay)
+        internal static void QueueDestroy(Object obj)
         {
-            _destroys.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
+            _destroys.Add(obj);
         }
 
         internal static void DestroyNow(Object obj)

@@ -1,6 +1,7 @@
 // Stand-in for Unity: UnityEngine.GameObject — components, activation, scene membership.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -14,12 +15,6 @@ namespace UnityEngine
         /// <summary>Whether the lifecycle last saw this object active (OnEnable sent to its components).</summary>
         private bool _live;
         private bool _activeSelf = true;
-
-        public string tag = "Untagged";
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name, params Type[] components)
         {
@@ -52,11 +47,6 @@ namespace UnityEngine
             get { return this; }
         }
 
-        public Scene scene
-        {
-            get { return new Scene(SceneData); }
-        }
-
         public bool activeSelf
         {
             get { return _activeSelf; }
@@ -86,11 +76,6 @@ namespace UnityEngine
             }
         }
 
-        public bool CompareTag(string value)
-        {
-            return tag == value;
-        }
-
         public T AddComponent<T>() where T : Component
         {
             return (T)AddComponent(typeof(T));
@@ -110,12 +95,9 @@ namespace UnityEngine
             }
             foreach (RequireComponent require in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type needed in require.Types)
+                if (GetComponent(require.Required) == null)
                 {
-                    if (GetComponent(needed) == null)
-                    {
-                        AddComponent(needed);
-                    }
+                    AddComponent(require.Required);
                 }
             }
             Component component = (Component)Activator.CreateInstance(type, true);
@@ -136,7 +118,7 @@ namespace UnityEngine
         {
             for (Type type = component.GetType(); type.Assembly != typeof(Object).Assembly; type = type.BaseType)
             {
-                foreach (System.Reflection.FieldInfo field in type.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     Type fieldType = field.FieldType;
                     bool serialized = (field.IsPublic || field.IsDefined(typeof(SerializeField), true)) && !field.IsNotSerialized;
@@ -199,24 +181,17 @@ namespace UnityEngine
             return null;
         }
 
-        public T[] GetComponents<T>()
+        public T GetComponentInChildren<T>()
         {
             List<T> found = new List<T>();
-            Collect(found, false, false);
-            return found.ToArray();
-        }
-
-        public T GetComponentInChildren<T>(bool includeInactive = false)
-        {
-            List<T> found = new List<T>();
-            Collect(found, true, includeInactive);
+            Collect(found);
             return found.Count > 0 ? found[0] : default(T);
         }
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        public T[] GetComponentsInChildren<T>()
         {
             List<T> found = new List<T>();
-            Collect(found, true, includeInactive);
+            Collect(found);
             return found.ToArray();
         }
 
@@ -232,10 +207,10 @@ namespace UnityEngine
             return default(T);
         }
 
-        /// <summary>Components of the type on this object and, if asked, its children in hierarchy order.</summary>
-        private void Collect<T>(List<T> found, bool children, bool includeInactive)
+        /// <summary>Components of the type on this active object and its active children, in hierarchy order.</summary>
+        private void Collect<T>(List<T> found)
         {
-            if (children && !includeInactive && !ActiveChain)
+            if (!ActiveChain)
             {
                 return;
             }
@@ -246,12 +221,9 @@ namespace UnityEngine
                     found.Add(t);
                 }
             }
-            if (children)
+            foreach (Transform child in transform.Children)
             {
-                foreach (Transform child in transform.Children)
-                {
-                    child.gameObject.Collect(found, true, includeInactive);
-                }
+                child.gameObject.Collect(found);
             }
         }
 

@@ -13,7 +13,8 @@ namespace UnityEngine
         /// <summary>Returned by CopyValue for a field the copy keeps as its constructor left it.</summary>
         private static readonly object Keep = new object();
 
-        internal static Object Copy(Object original, Transform parent, bool worldSpace, (Vector3 position, Quaternion rotation)? place)
+        /// <summary>The copy goes under the parent keeping its local place, or to the given world place in the active scene.</summary>
+        internal static Object Copy(Object original, Transform parent, (Vector3 position, Quaternion rotation)? place)
         {
             GameObject source = original as GameObject ?? (original as Component)?.gameObject;
             if (source == null)
@@ -46,14 +47,9 @@ namespace UnityEngine
                 t.position = place.Value.position;
                 t.rotation = place.Value.rotation;
             }
-            else if (worldSpace)
-            {
-                t.position = source.transform.position;
-                t.rotation = source.transform.rotation;
-            }
             if (parent != null)
             {
-                t.SetParent(parent, worldSpace);
+                t.SetParent(parent, false);
             }
             else
             {
@@ -66,7 +62,6 @@ namespace UnityEngine
         private static GameObject CopyObject(GameObject source, Dictionary<Object, Object> map)
         {
             GameObject copy = new GameObject(source.name, source.transform is RectTransform ? new[] { typeof(RectTransform) } : Type.EmptyTypes);
-            copy.tag = source.tag;
             copy.SetActive(source.activeSelf);
             map[source] = copy;
             map[source.transform] = copy.transform;

@@ -62,12 +62,12 @@ namespace UnityEngine
             return name + " (" + GetType().FullName + ")";
         }
 
-        /// <summary>Destroys the object at the end of the frame, or once <paramref name="t"/> seconds have passed.</summary>
-        public static void Destroy(Object obj, float t = 0f)
+        /// <summary>Destroys the object at the end of the frame.</summary>
+        public static void Destroy(Object obj)
         {
             if (!IsNull(obj))
             {
-                Engine.QueueDestroy(obj, t);
+                Engine.QueueDestroy(obj);
             }
         }
 
@@ -88,24 +88,15 @@ namespace UnityEngine
             }
         }
 
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return (T)Instantiator.Copy(original, null, false, null);
-        }
-
+        /// <summary>A copy under the parent, keeping its local place.</summary>
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
-            return Instantiate(original, parent, false);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object
-        {
-            return (T)Instantiator.Copy(original, parent, instantiateInWorldSpace, null);
+            return (T)Instantiator.Copy(original, parent, null);
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            return (T)Instantiator.Copy(original, null, false, (position, rotation));
+            return (T)Instantiator.Copy(original, null, (position, rotation));
         }
 
         /// <summary>The first component of the type on an active object in the loaded scenes.</summary>

@@ -45,7 +45,6 @@ namespace UnityEngine
             Values[key] = value;
         }
 
-
         public static string GetString(string key, string defaultValue = "")
         {
             return Values.TryGetValue(key, out object value) && value is string s ? s : defaultValue;

@@ -23,7 +23,7 @@ namespace UnityEngine.SceneManagement
         }
     }
 
-    public struct Scene : IEquatable<Scene>
+    public struct Scene
     {
         internal readonly SceneData Data;
 
@@ -40,31 +40,6 @@ namespace UnityEngine.SceneManagement
         public bool isLoaded
         {
             get { return Data != null && Data.Loaded; }
-        }
-
-        public static bool operator ==(Scene a, Scene b)
-        {
-            return a.Data == b.Data;
-        }
-
-        public static bool operator !=(Scene a, Scene b)
-        {
-            return a.Data != b.Data;
-        }
-
-        public bool Equals(Scene other)
-        {
-            return Data == other.Data;
-        }
-
-        public override bool Equals(object obj)
-        {
-            return obj is Scene other && Equals(other);
-        }
-
-        public override int GetHashCode()
-        {
-            return Data == null ? 0 : Data.GetHashCode();
         }
     }
 
@@ -148,7 +123,7 @@ namespace UnityEngine.SceneManagement
         {
             foreach (Pending p in _pending.ToArray())
             {
-                if (Time.frameCount < p.ReadyFrame || (p.Unload == null && !p.Operation.allowSceneActivation))
+                if (Time.frameCount < p.ReadyFrame)
                 {
                     continue;
                 }

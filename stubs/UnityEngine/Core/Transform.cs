@@ -1,10 +1,9 @@
 // Stand-in for Unity: Transform — the object hierarchy with local and world position, rotation and scale.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal readonly List<Transform> Children = new List<Transform>();
         private Transform _parent;
@@ -15,17 +14,11 @@ namespace UnityEngine
         public Transform parent
         {
             get { return _parent; }
-            set { SetParent(value, true); }
         }
 
         public Transform root
         {
             get { return _parent == null ? this : _parent.root; }
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return Children.ToArray().GetEnumerator();
         }
 
         public Vector3 localPosition
@@ -71,12 +64,11 @@ namespace UnityEngine
         public Vector3 eulerAngles
         {
             get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
         }
 
-        public Vector3 lossyScale
+        private Vector3 LossyScale
         {
-            get { return _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale); }
+            get { return _parent == null ? _localScale : Vector3.Scale(_parent.LossyScale, _localScale); }
         }
 
         /// <summary>Turns by the Euler angles about the object's own axes.</summary>
@@ -85,13 +77,13 @@ namespace UnityEngine
             _localRotation = _localRotation * Quaternion.Euler(eulers);
         }
 
-        public Vector3 TransformPoint(Vector3 point)
+        private Vector3 TransformPoint(Vector3 point)
         {
             Vector3 inParent = localPosition + _localRotation * Vector3.Scale(_localScale, point);
             return _parent == null ? inParent : _parent.TransformPoint(inParent);
         }
 
-        public Vector3 InverseTransformPoint(Vector3 point)
+        private Vector3 InverseTransformPoint(Vector3 point)
         {
             Vector3 inParent = _parent == null ? point : _parent.InverseTransformPoint(point);
             Vector3 p = Quaternion.Inverse(_localRotation) * (inParent - localPosition);
@@ -125,7 +117,7 @@ namespace UnityEngine
             }
             Vector3 worldPosition = position;
             Quaternion worldRotation = rotation;
-            Vector3 worldScale = lossyScale;
+            Vector3 worldScale = LossyScale;
             GameObject go = gameObject;
             if (_parent == null)
             {
@@ -151,7 +143,7 @@ namespace UnityEngine
             }
             if (worldPositionStays)
             {
-                Vector3 parentScale = parent == null ? Vector3.one : parent.lossyScale;
+                Vector3 parentScale = parent == null ? Vector3.one : parent.LossyScale;
                 position = worldPosition;
                 rotation = worldRotation;
                 _localScale = new Vector3(Divide(worldScale.x, parentScale.x), Divide(worldScale.y, parentScale.y), Divide(worldScale.z, parentScale.z));

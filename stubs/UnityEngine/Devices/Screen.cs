@@ -26,7 +26,6 @@ namespace UnityEngine
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public static class Screen
@@ -48,7 +47,7 @@ namespace UnityEngine
         private static void Clear()
         {
             orientation = ScreenOrientation.Portrait;
-            sleepTimeout = SleepTimeout.SystemSetting;
+            sleepTimeout = 0;
             autorotateToLandscapeLeft = true;
             autorotateToPortrait = true;
         }

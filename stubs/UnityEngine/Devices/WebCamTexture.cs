@@ -2,7 +2,7 @@
 // ("front,back": a device of that name each, "front..." ones front-facing; "" for none). While playing, a new
 // frame arrives at the start of every frame: the image file named by Host.WebcamImage, else a generated
 // 640x480 test pattern that changes from frame to frame. Until the first frame the size is a 16x16
-// placeholder, as on devices. Rotation and vertical mirroring are what Host says.
+// placeholder, as on devices. The rotation is what Host.WebcamRotationAngle says.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -76,7 +76,8 @@ namespace UnityEngine
         public bool isPlaying { get; private set; }
         public bool didUpdateThisFrame { get; private set; }
         public int videoRotationAngle => Host.WebcamRotationAngle;
-        public bool videoVerticallyMirrored => Host.WebcamVerticallyMirrored;
+        /// <summary>The simulated sensor's frames are never upside down.</summary>
+        public bool videoVerticallyMirrored => false;
 
         /// <summary>Starts the device named by deviceName (the first device when none is named).</summary>
         public void Play()

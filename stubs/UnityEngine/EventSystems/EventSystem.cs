@@ -1,64 +1,25 @@
 // Stand-in for Unity: UnityEngine.EventSystems — EventSystem, event data and the handler interfaces.
 // There is no raycasting: the host side calls a component's handler methods directly with a
-// PointerEventData it fills in. Selection (SetSelectedGameObject) sends OnDeselect / OnSelect.
+// PointerEventData it fills in. Selection is only recorded: nothing here handles select events.
 namespace UnityEngine.EventSystems
 {
     public class EventSystem : MonoBehaviour
     {
-        /// <summary>The last enabled event system.</summary>
-        public static EventSystem current { get; set; }
-
         public GameObject currentSelectedGameObject { get; private set; }
 
-        private void OnEnable()
-        {
-            current = this;
-        }
-
-        private void OnDisable()
-        {
-            if (current == this)
-            {
-                current = null;
-            }
-        }
-
-        /// <summary>Moves the selection: the old object's IDeselectHandlers, then the new one's ISelectHandlers.</summary>
         public void SetSelectedGameObject(GameObject selected)
         {
-            if (selected == currentSelectedGameObject)
-            {
-                return;
-            }
-            BaseEventData data = new BaseEventData(this);
-            if (currentSelectedGameObject != null)
-            {
-                foreach (IDeselectHandler handler in currentSelectedGameObject.GetComponents<IDeselectHandler>())
-                {
-                    handler.OnDeselect(data);
-                }
-            }
             currentSelectedGameObject = selected;
-            if (selected != null)
-            {
-                foreach (ISelectHandler handler in selected.GetComponents<ISelectHandler>())
-                {
-                    handler.OnSelect(data);
-                }
-            }
         }
     }
 
     public class BaseEventData
     {
-        public BaseEventData(EventSystem eventSystem)
-        {
-        }
     }
 
     public class PointerEventData : BaseEventData
     {
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem)
+        public PointerEventData(EventSystem eventSystem)
         {
         }
 
@@ -68,62 +29,43 @@ namespace UnityEngine.EventSystems
         public Vector2 delta { get; set; }
     }
 
-    public interface IEventSystemHandler
-    {
-    }
-
-    public interface IPointerEnterHandler : IEventSystemHandler
+    public interface IPointerEnterHandler
     {
         void OnPointerEnter(PointerEventData eventData);
     }
 
-    public interface IPointerExitHandler : IEventSystemHandler
+    public interface IPointerExitHandler
     {
         void OnPointerExit(PointerEventData eventData);
     }
 
-    public interface IPointerDownHandler : IEventSystemHandler
+    public interface IPointerDownHandler
     {
         void OnPointerDown(PointerEventData eventData);
     }
 
-    public interface IPointerUpHandler : IEventSystemHandler
+    public interface IPointerUpHandler
     {
         void OnPointerUp(PointerEventData eventData);
     }
 
-    public interface IPointerClickHandler : IEventSystemHandler
+    public interface IPointerClickHandler
     {
         void OnPointerClick(PointerEventData eventData);
     }
 
-    public interface IBeginDragHandler : IEventSystemHandler
+    public interface IBeginDragHandler
     {
         void OnBeginDrag(PointerEventData eventData);
     }
 
-    public interface IDragHandler : IEventSystemHandler
+    public interface IDragHandler
     {
         void OnDrag(PointerEventData eventData);
     }
 
-    public interface IEndDragHandler : IEventSystemHandler
+    public interface IEndDragHandler
     {
         void OnEndDrag(PointerEventData eventData);
-    }
-
-    public interface ISelectHandler : IEventSystemHandler
-    {
-        void OnSelect(BaseEventData eventData);
-    }
-
-    public interface IDeselectHandler : IEventSystemHandler
-    {
-        void OnDeselect(BaseEventData eventData);
-    }
-
-    public interface ISubmitHandler : IEventSystemHandler
-    {
-        void OnSubmit(BaseEventData eventData);
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for Unity: UnityEngine.EventSystems.EventTrigger — runs the callbacks of its entries
-// whose eventID matches the event the host side (or EventSystem selection) sends it.
+// Stand-in for Unity: UnityEngine.EventSystems.EventTrigger — holds the entries the scripts add. Nothing here
+// sends it pointer or selection events, so their callbacks never run.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -15,7 +15,7 @@ namespace UnityEngine.EventSystems
         Submit,
     }
 
-    public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerClickHandler, ISelectHandler, IDeselectHandler, ISubmitHandler
+    public class EventTrigger : MonoBehaviour
     {
         [Serializable]
         public class TriggerEvent : UnityEvent<BaseEventData>
@@ -29,42 +29,6 @@ namespace UnityEngine.EventSystems
             public TriggerEvent callback = new TriggerEvent();
         }
 
-        public List<Entry> triggers { get; set; } = new List<Entry>();
-
-        private void Execute(EventTriggerType id, BaseEventData eventData)
-        {
-            foreach (Entry entry in triggers.ToArray())
-            {
-                if (entry.eventID == id && entry.callback != null)
-                {
-                    entry.callback.Invoke(eventData);
-                }
-            }
-        }
-
-        public virtual void OnPointerDown(PointerEventData eventData)
-        {
-            Execute(EventTriggerType.PointerDown, eventData);
-        }
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            Execute(EventTriggerType.PointerClick, eventData);
-        }
-
-        public virtual void OnSelect(BaseEventData eventData)
-        {
-            Execute(EventTriggerType.Select, eventData);
-        }
-
-        public virtual void OnDeselect(BaseEventData eventData)
-        {
-            Execute(EventTriggerType.Deselect, eventData);
-        }
-
-        public virtual void OnSubmit(BaseEventData eventData)
-        {
-            Execute(EventTriggerType.Submit, eventData);
-        }
+        public List<Entry> triggers { get; } = new List<Entry>();
     }
 }

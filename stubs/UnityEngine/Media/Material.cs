@@ -1,5 +1,5 @@
-// Stand-in for Unity: UnityEngine.Material and Shader. A material keeps the properties set on it; no shader
-// ever runs (see Graphics.Blit).
+// Stand-in for Unity: UnityEngine.Material and Shader. A material keeps the float properties set on it; no
+// shader ever runs (see Graphics.Blit).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -20,15 +20,10 @@ namespace UnityEngine
     public class Material : Object
     {
         private readonly Dictionary<string, float> _floats = new Dictionary<string, float>();
-        private readonly Dictionary<string, Matrix4x4> _matrices = new Dictionary<string, Matrix4x4>();
 
         public Material(Shader shader)
         {
-            this.shader = shader;
-            name = shader == null ? "" : shader.name;
         }
-
-        public Shader shader { get; }
 
         /// <summary>The draw order; 2000 (opaque geometry) until set.</summary>
         public int renderQueue { get; set; } = 2000;
@@ -44,9 +39,9 @@ namespace UnityEngine
             return _floats.TryGetValue(name, out float value) ? value : 0f;
         }
 
+        /// <summary>No shader reads it here, so the matrix is not kept.</summary>
         public void SetMatrix(string name, Matrix4x4 value)
         {
-            _matrices[name] = value;
         }
     }
 }

@@ -27,17 +27,9 @@ namespace UnityEngine
             };
         }
 
-        public RenderTexture(int width, int height, int depth)
+        public RenderTexture(int width, int height, int depth, RenderTextureFormat format, RenderTextureReadWrite readWrite)
         {
             Allocate(width, height);
-        }
-
-        public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth)
-        {
-        }
-
-        public RenderTexture(int width, int height, int depth, RenderTextureFormat format, RenderTextureReadWrite readWrite) : this(width, height, depth)
-        {
         }
 
         /// <summary>The render texture ReadPixels reads from; null means the screen.</summary>
@@ -52,7 +44,7 @@ namespace UnityEngine
                 _freeTemporaries.Remove(found);
                 return found;
             }
-            return new RenderTexture(width, height, depthBuffer, format);
+            return new RenderTexture(width, height, depthBuffer, format, RenderTextureReadWrite.Linear);
         }
 
         /// <summary>Frees the pixels; the texture can be drawn into again, starting cleared.</summary>

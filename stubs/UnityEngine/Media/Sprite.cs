@@ -1,4 +1,4 @@
-// Stand-in for Unity: UnityEngine.Sprite, a rectangle of a texture, and SpriteAlignment.
+// Stand-in for Unity: UnityEngine.Sprite, a picture from a texture, and SpriteAlignment.
 namespace UnityEngine
 {
     public enum SpriteAlignment
@@ -16,11 +16,11 @@ namespace UnityEngine
         }
 
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
 
+        /// <summary>Keeps the texture; nothing reads the rect or pivot here.</summary>
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect };
+            return new Sprite { texture = texture };
         }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)

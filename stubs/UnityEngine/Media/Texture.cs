@@ -4,7 +4,6 @@ namespace UnityEngine
 {
     public enum FilterMode
     {
-        Bilinear,
         Trilinear,
     }
 
@@ -20,7 +19,7 @@ namespace UnityEngine
 
         public int width => Width;
         public int height => Height;
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
+        public FilterMode filterMode { get; set; }
 
         /// <summary>Gives the texture a new size with cleared pixels.</summary>
         internal void Allocate(int width, int height)

@@ -1,7 +1,6 @@
 // Stand-in for Unity (not a Unity API): hooks the UI, network and video parts of the stand-in into the
-// host's frame (Host.BeforeUpdate, Host.AfterUpdate) and its Reset (Host.Cleared), once, at load.
+// host's frame (Host.BeforeUpdate) and its Reset (Host.Cleared), once, at load.
 using System.Runtime.CompilerServices;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityEngine.Video;
 
@@ -15,14 +14,11 @@ namespace UnityEngine.Networking
 #pragma warning restore CA2255
         {
             Host.BeforeUpdate += VideoPlayer.Tick;
-            Host.AfterUpdate += AspectRatioFitter.ApplyAll;
             Host.Cleared += () =>
             {
                 WebTransport.Clear();
                 VideoPlayer.Clear();
-                AspectRatioFitter.Clear();
                 Graphic.ClearDefaultMaterial();
-                EventSystem.current = null;
             };
         }
     }

@@ -10,26 +10,24 @@ namespace UnityEngine.Networking
     public class UnityWebRequest : IDisposable
     {
         private readonly List<KeyValuePair<string, string>> _headers = new List<KeyValuePair<string, string>>();
+        private readonly string _url;
+        private readonly string _method;
         private UnityWebRequestAsyncOperation _operation;
         private bool _disposed;
 
         public UnityWebRequest(string url, string method)
         {
-            this.url = url;
-            this.method = method;
+            _url = url;
+            _method = method;
         }
 
-        public string url { get; set; }
-        public string method { get; set; }
         public DownloadHandler downloadHandler { get; set; }
         public UploadHandler uploadHandler { get; set; }
         public bool isDone { get; private set; }
         /// <summary>No response came: unknown host, no connection, missing file or timeout.</summary>
         public bool isNetworkError { get; private set; }
-        /// <summary>A response came with a status of 400 or more.</summary>
-        public bool isHttpError { get; private set; }
+        /// <summary>Why no response came, or the status line of a response with a status of 400 or more; else null.</summary>
         public string error { get; private set; }
-        public long responseCode { get; private set; }
 
         public static UnityWebRequest Get(string uri)
         {
@@ -48,7 +46,7 @@ namespace UnityEngine.Networking
                 throw new InvalidOperationException("UnityWebRequest has already been sent.");
             }
             _operation = new UnityWebRequestAsyncOperation();
-            WebTransport.Send(url, method, uploadHandler?.data, _headers, Finish);
+            WebTransport.Send(_url, _method, uploadHandler?.data, _headers, Finish);
             return _operation;
         }
 
@@ -62,10 +60,8 @@ namespace UnityEngine.Networking
         {
             if (!_disposed)
             {
-                responseCode = response.Code;
                 isNetworkError = response.NetworkError != null;
-                isHttpError = !isNetworkError && response.Code >= 400;
-                error = isNetworkError ? response.NetworkError : isHttpError ? "HTTP/1.1 " + response.Code + " " + response.Reason : null;
+                error = isNetworkError ? response.NetworkError : response.Code >= 400 ? "HTTP/1.1 " + response.Code + " " + response.Reason : null;
                 downloadHandler?.Receive(response.Data);
                 isDone = true;
             }

@@ -13,11 +13,9 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            this.url = url;
             WebTransport.Send(url, "GET", null, null, Finish);
         }
 
-        public string url { get; private set; }
         public bool isDone { get; private set; }
         /// <summary>Null on success; the reason otherwise (also for a status of 400 or more).</summary>
         public string error { get; private set; }
@@ -59,10 +57,10 @@ namespace UnityEngine
             tex.LoadImage(_bytes);
         }
 
-        /// <summary>No audio is decoded: a clip named after the URL.</summary>
+        /// <summary>No audio is decoded: an empty clip.</summary>
         public AudioClip GetAudioClip()
         {
-            return new AudioClip { name = url };
+            return new AudioClip();
         }
 
         public static string EscapeURL(string s)

@@ -1,14 +1,12 @@
-// Stand-in for Unity: UnityEngine.Canvas and UnityEngine.CanvasGroup.
-// Nothing is rendered; a canvas update applies the layout components (AspectRatioFitter).
+// Stand-in for Unity: UnityEngine.Canvas and UnityEngine.CanvasGroup. Nothing is rendered or laid out.
 namespace UnityEngine
 {
     [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : Behaviour
     {
-        /// <summary>Applies pending layout now instead of at the end of the frame's updates.</summary>
+        /// <summary>No layout pass exists here (see AspectRatioFitter), so there is nothing to update.</summary>
         public static void ForceUpdateCanvases()
         {
-            UI.AspectRatioFitter.ApplyAll();
         }
     }
 

@@ -9,14 +9,14 @@ namespace UnityEngine.UI
         private Color _color = Color.white;
         private Material _material;
 
-        public virtual Color color
+        public Color color
         {
             get { return _color; }
             set { _color = value; }
         }
 
         /// <summary>The material set on this graphic; unset, the one default UI material all graphics share.</summary>
-        public virtual Material material
+        public Material material
         {
             get
             {

@@ -19,7 +19,7 @@ namespace UnityEngine.UI
         {
         }
 
-        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+        public ButtonClickedEvent onClick { get; } = new ButtonClickedEvent();
     }
 
     public class Toggle : Selectable
@@ -31,7 +31,7 @@ namespace UnityEngine.UI
 
         private bool _isOn;
 
-        public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
+        public ToggleEvent onValueChanged { get; } = new ToggleEvent();
 
         public bool isOn
         {
@@ -64,7 +64,7 @@ namespace UnityEngine.UI
         private bool _wholeNumbers;
         private float _value;
 
-        public SliderEvent onValueChanged { get; set; } = new SliderEvent();
+        public SliderEvent onValueChanged { get; } = new SliderEvent();
 
         public float minValue
         {
@@ -106,7 +106,6 @@ namespace UnityEngine.UI
         public float normalizedValue
         {
             get { return Mathf.Approximately(_minValue, _maxValue) ? 0f : Mathf.Clamp01((value - _minValue) / (_maxValue - _minValue)); }
-            set { this.value = Mathf.Lerp(_minValue, _maxValue, value); }
         }
 
         private void Set(float input)

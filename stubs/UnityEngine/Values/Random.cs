@@ -10,11 +10,5 @@ namespace UnityEngine
         {
             return minInclusive + (float)_random.NextDouble() * (maxInclusive - minInclusive);
         }
-
-        /// <summary>An int from min (inclusive) to max (exclusive); min when they are equal.</summary>
-        public static int Range(int minInclusive, int maxExclusive)
-        {
-            return maxExclusive <= minInclusive ? minInclusive : _random.Next(minInclusive, maxExclusive);
-        }
     }
 }

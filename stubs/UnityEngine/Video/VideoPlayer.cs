@@ -17,7 +17,7 @@ namespace UnityEngine.Video
         private const float VideoFrameRate = 30f;
 
         private static readonly List<VideoPlayer> _tracked = new List<VideoPlayer>();
-        private readonly List<AudioSource> _audioSources = new List<AudioSource>();
+        private readonly Dictionary<ushort, AudioSource> _audioSources = new Dictionary<ushort, AudioSource>();
         private string _url;
         private bool _preparing;
         private bool _seeking;
@@ -44,9 +44,9 @@ namespace UnityEngine.Video
         public bool isPrepared { get; private set; }
         public bool isPlaying { get; private set; }
         /// <summary>0 until prepared.</summary>
-        public ulong frameCount { get; private set; }
+        public ulong frameCount => isPrepared ? VideoFrameCount : 0;
         /// <summary>0 until prepared.</summary>
-        public float frameRate { get; private set; }
+        public float frameRate => isPrepared ? VideoFrameRate : 0f;
 
         /// <summary>The frame the clock is on; setting it seeks there.</summary>
         public long frame
@@ -92,23 +92,18 @@ namespace UnityEngine.Video
             _preparing = false;
             _seeking = false;
             _time = 0;
-            frameCount = 0;
-            frameRate = 0f;
             _tracked.Remove(this);
         }
 
         public AudioSource GetTargetAudioSource(ushort trackIndex)
         {
-            return trackIndex < _audioSources.Count ? _audioSources[trackIndex] : null;
+            _audioSources.TryGetValue(trackIndex, out AudioSource source);
+            return source;
         }
 
-        /// <summary>The AudioSource that plays a track (the scene sets it).</summary>
+        /// <summary>The AudioSource that plays a track (the scene sets it; VideoMuteButton needs track 0's).</summary>
         public void SetTargetAudioSource(ushort trackIndex, AudioSource source)
         {
-            while (_audioSources.Count <= trackIndex)
-            {
-                _audioSources.Add(null);
-            }
             _audioSources[trackIndex] = source;
         }
 
@@ -147,8 +142,6 @@ namespace UnityEngine.Video
             {
                 _preparing = false;
                 isPrepared = true;
-                frameCount = VideoFrameCount;
-                frameRate = VideoFrameRate;
                 prepareCompleted?.Invoke(this);
                 return;
             }
