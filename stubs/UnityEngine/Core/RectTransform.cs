@@ -3,65 +3,40 @@ namespace UnityEngine
 {
     public sealed class RectTransform : Transform
     {
-        private Vector2 _anchorMin = new Vector2(0.5f, 0.5f);
-        private Vector2 _anchorMax = new Vector2(0.5f, 0.5f);
-        private Vector2 _pivot = new Vector2(0.5f, 0.5f);
-        private Vector2 _sizeDelta = new Vector2(100f, 100f);
-        private Vector2 _anchoredPosition;
         private float _z;
 
-        public Vector2 anchorMin
-        {
-            get { return _anchorMin; }
-            set { _anchorMin = value; }
-        }
+        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
 
-        public Vector2 anchorMax
-        {
-            get { return _anchorMax; }
-            set { _anchorMax = value; }
-        }
+        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
 
-        public Vector2 pivot
-        {
-            get { return _pivot; }
-            set { _pivot = value; }
-        }
+        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
 
-        public Vector2 sizeDelta
-        {
-            get { return _sizeDelta; }
-            set { _sizeDelta = value; }
-        }
+        public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
 
         /// <summary>The pivot's place relative to the anchor point (the anchors' box at the pivot's fraction).</summary>
-        public Vector2 anchoredPosition
-        {
-            get { return _anchoredPosition; }
-            set { _anchoredPosition = value; }
-        }
+        public Vector2 anchoredPosition { get; set; }
 
         /// <summary>Lower-left corner relative to the lower-left anchor.</summary>
         public Vector2 offsetMin
         {
-            get { return _anchoredPosition - _sizeDelta * _pivot; }
+            get { return anchoredPosition - sizeDelta * pivot; }
             set
             {
                 Vector2 change = value - offsetMin;
-                _sizeDelta -= change;
-                _anchoredPosition += change * (Vector2.one - _pivot);
+                sizeDelta -= change;
+                anchoredPosition += change * (Vector2.one - pivot);
             }
         }
 
         /// <summary>Upper-right corner relative to the upper-right anchor.</summary>
         public Vector2 offsetMax
         {
-            get { return _anchoredPosition + _sizeDelta * (Vector2.one - _pivot); }
+            get { return anchoredPosition + sizeDelta * (Vector2.one - pivot); }
             set
             {
                 Vector2 change = value - offsetMax;
-                _sizeDelta += change;
-                _anchoredPosition += change * _pivot;
+                sizeDelta += change;
+                anchoredPosition += change * pivot;
             }
         }
 
@@ -70,8 +45,8 @@ namespace UnityEngine
         {
             get
             {
-                Vector2 size = ParentRect().size * (_anchorMax - _anchorMin) + _sizeDelta;
-                return new Rect(-(_pivot * size), size);
+                Vector2 size = ParentRect().size * (anchorMax - anchorMin) + sizeDelta;
+                return new Rect(-(pivot * size), size);
             }
         }
 
@@ -83,18 +58,18 @@ namespace UnityEngine
         private Vector2 AnchorPoint()
         {
             Rect p = ParentRect();
-            return p.position + p.size * (_anchorMin + (_anchorMax - _anchorMin) * _pivot);
+            return p.position + p.size * (anchorMin + (anchorMax - anchorMin) * pivot);
         }
 
         internal override Vector3 GetLocalPosition()
         {
-            Vector2 at = AnchorPoint() + _anchoredPosition;
+            Vector2 at = AnchorPoint() + anchoredPosition;
             return new Vector3(at.x, at.y, _z);
         }
 
         internal override void SetLocalPosition(Vector3 value)
         {
-            _anchoredPosition = (Vector2)value - AnchorPoint();
+            anchoredPosition = (Vector2)value - AnchorPoint();
             _z = value.z;
         }
     }
