@@ -12,8 +12,8 @@ public static class Program
     public static int Main(string[] args)
     {
         float seconds = args.Length > 0 ? float.Parse(args[0], CultureInfo.InvariantCulture) : 5f;
-        Host.LoadSettings();
         Host.Reset();
+        Host.LoadSettings();
         SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("[Scene] loaded " + scene.name + " (" + mode + ")");
         SceneManager.sceneUnloaded += scene => Console.WriteLine("[Scene] unloaded " + scene.name);
         Console.CancelKeyPress += (sender, e) =>

@@ -115,6 +115,7 @@ public class AppNavigation : MonoBehaviour
         {
             if(_showSetUpAfterCameraCheck)
             {
+                _showSetUpAfterCameraCheck = false;
                 OpenScene(_setUpScene);
             }
             else

@@ -328,7 +328,6 @@ public class FaceAnalizer : MonoBehaviour
         yield return new WaitForSeconds(2);
 
         OnAnalizeComplete();
-        AnalyticsWrapper.ReportCompletedFaceScan();
 
         instructionsCanvasGroup
             .DOFade(0, .5f)

@@ -152,5 +152,6 @@ public class TipController : MonoBehaviour
         }
 
         this._cancelButton.SetActive(false);
+        Object.FindObjectOfType<FeedController>().OpenAvailable = true;
     }
 }

@@ -738,7 +738,7 @@ public class UITransitionAnimation : MonoBehaviour
 		{
 			// With OutroDuration 0.5, fractions 0.5 and 0.5, no delay and scale 1, the fade starts
 			// at 0.25 s and lasts 0.25 s, so it ends at 0.5 s together with the move.
-			TransitionTween = cg.DOFade( 0, OutroDuration * OutroExtraFadeDuration * OutroTimeScale)
+			FadeTween = cg.DOFade( 0, OutroDuration * OutroExtraFadeDuration * OutroTimeScale)
 								.SetDelay((delay + OutroDuration * OutroExtraFadeDelay) * OutroTimeScale);
 		}
 		else if(img != null)	//caso tenha um image

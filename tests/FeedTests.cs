@@ -360,9 +360,17 @@ public class FeedTests : HostTest
         Assert.False(_tips._tipList[2].activeSelf);
         Assert.True(_feed.OpenAvailable);
 
+        PlayerPrefs.SetInt("firstTimeTip", 0);
+        PlayerPrefs.Save();
         NewSession();
         BuildFeed();
-        Assert.True(StepUntil(() => Loaded(9)));
+        Assert.True(StepUntil(() => _tips.gameObject.activeSelf));
+        _tips.Cancel();
+        Assert.True(_feed.OpenAvailable);
+
+        NewSession();
+        BuildFeed();
+        Assert.True(StepUntil(() => Loaded(10)));
         Host.Step();
         Assert.True(_tips == null);
         Assert.True(_feed.OpenAvailable);

@@ -72,6 +72,12 @@ public class FlowTests : HostTest
         Make<OnboardingStartController>("OnBoardingStart");
         Host.Step();
         AssertNoExceptions();
+
+        SetUpView("skip").onClick.Invoke();
+        Host.Run(0.2f);
+        AppNavigation.Instance.LoadPermissionGranted();
+        Host.Run(0.3f);
+        Assert.Equal(new[] { "Camera", "Feeds", "Mirror" }, Scenes());
     }
 
     private SelectorController Selector(string scene, List<GameObject> checks)

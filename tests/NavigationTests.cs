@@ -7,18 +7,33 @@ using Xunit;
 public class NavigationTests : HostTest
 {
     [Fact]
-    public void LaunchGoesToIntroThenPermissionsAndGrantedBringsCameraWithFeedsAndMirror()
+    public void PlayerLaunchWithSettingsGoesToIntroThenPermissionsAndGrantedBringsCameraWithFeedsAndMirror()
     {
-        AppNavigation navigation = new GameObject("AppNavigation").AddComponent<AppNavigation>();
-        Host.Run(0.2f);
+        string[] settings = { "APP_SCREEN_SIZE=720x1280", "APP_CAMERAS=frontwide,rear", "APP_PERMISSION_ANSWER=deny", "APP_SCREEN_BRIGHTNESS=37", "APP_HOST_MAP=content.example=http://127.0.0.1:5080" };
+        foreach (string setting in settings)
+        {
+            System.Environment.SetEnvironmentVariable(setting.Split('=')[0], setting.Substring(setting.IndexOf('=') + 1));
+        }
+        try
+        {
+            Program.Main(new[] { "0.2" });
+        }
+        finally
+        {
+            foreach (string setting in settings)
+            {
+                System.Environment.SetEnvironmentVariable(setting.Split('=')[0], null);
+            }
+        }
+        Assert.Equal(new object[] { 720, 1280, "frontwide,rear", false, 37, "content.example=http://127.0.0.1:5080" }, new object[] { Host.ScreenWidth, Host.ScreenHeight, Host.Cameras, Host.GrantPermissions, Host.SystemBrightness, Host.HostMap });
         Assert.Equal("Main", SceneManager.GetSceneAt(0).name);
         Assert.Contains("app_open", FirebaseAnalytics.LoggedEvents);
 
-        Object.DestroyImmediate(navigation.gameObject);
+        Object.DestroyImmediate(AppNavigation.Instance.gameObject);
         PlayerPrefs.SetInt("HasSetUp", 1);
         PlayerPrefs.Save();
         Host.Reset();
-        navigation = new GameObject("AppNavigation").AddComponent<AppNavigation>();
+        AppNavigation navigation = new GameObject("AppNavigation").AddComponent<AppNavigation>();
         Host.Run(0.2f);
         Assert.Equal("CameraPermissions", SceneManager.GetSceneAt(0).name);
         Assert.Contains("Returning_User profile_complete=True", FirebaseAnalytics.LoggedEvents);

@@ -91,11 +91,23 @@ public class UiTests : HostTest
         Assert.Equal(0f, scaleImage.transform.localScale.x, 3);
         Assert.Equal(0f, fadeImage.color.a, 3);
 
+        // Opened again 0.1 s into a slow exit, each ends at rest.
         foreach (UITransitionAnimation a in all)
         {
             a.PlayIntroAnimation();
         }
         Host.Run(0.6f);
+        slide.OutroDuration = 1f;
+        foreach (UITransitionAnimation a in all)
+        {
+            a.PlayOutroAnimation();
+        }
+        Host.Run(0.1f);
+        foreach (UITransitionAnimation a in all)
+        {
+            a.PlayIntroAnimation();
+        }
+        Host.Run(1f);
         Near(new Vector2(0.4f, 0.4f), slide.GetComponent<RectTransform>().anchorMin);
         Assert.Equal(0.9f, slideGroup.alpha, 3);
         Assert.Equal(new Vector3(2, 2, 1), scaleImage.transform.localScale);
