@@ -83,6 +83,7 @@ public class FeedTests : HostTest
         _loading = Make<LoadingPanel>("Loading", t);
         Set(_loading, "_loadingState", Child("Spinner", _loading.transform));
         _failed = Child("Failed", _loading.transform);
+        _failed.SetActive(false);
         Set(_loading, "_failedState", _failed);
 
         _menu = Make<MenuOptionsView>("Menu", root);
@@ -246,6 +247,8 @@ public class FeedTests : HostTest
         Assert.True(_video.GetIsOpen());
         Assert.Equal(video._data.media, _video.Player.url);
         Assert.StartsWith("https://media.example/media/", _video.Player.url);
+        Assert.True(StepUntil(() => _video.Player.isPrepared));
+        Assert.Equal(1f, _video.VideoDurationInSeconds);
     }
 
     [Fact]

@@ -156,7 +156,7 @@ public class GalleryTests : HostTest
         string second = Selfie("20240402-080808", 13);
         string march = Selfie("20240320-111111", 14);
         File.Delete(Full(march));
-        File.WriteAllBytes(Path.Combine(Host.PersistentDataPath, march + ".mp4"), new byte[] { 0 });
+        File.Copy(Path.Combine(System.AppContext.BaseDirectory, "data", "media", "1.mp4"), Path.Combine(Host.PersistentDataPath, march + ".mp4"));
         BuildGallery();
         Host.Run(0.5f);
         Assert.Equal(new[] { "April 2024 2", "March 2024 1" }, Headers());
@@ -191,6 +191,10 @@ public class GalleryTests : HostTest
         Assert.True(Get<GameObject>(_preview, "_videoPreview").activeSelf);
         Assert.False(Get<GameObject>(_preview, "_imagePreview").activeSelf);
         Assert.Equal("file:///" + Path.Combine(Host.PersistentDataPath, march + ".mp4"), _video.PlayURL);
+        VideoPlayerViewOriginal view = _video.GetComponent<VideoPlayerViewOriginal>();
+        Get<Button>(view, "_playButton").onClick.Invoke();
+        Host.Run(0.2f);
+        Assert.Equal("00:01", Get<TextMeshProUGUI>(view, "_totalTime").text);
         Get<Button>(_preview, "_delete").onClick.Invoke();
         _confirmYes.onClick.Invoke();
         Host.Run(0.6f);

@@ -82,7 +82,7 @@ public class HelpersTests : HostTest
         FaceDrawer drawer = holder.AddComponent<FaceDrawer>();
         Set(drawer, "_jsonData", new TextAsset("{\"faceAnnotations\":[{\"boundingPoly\":{\"vertices\":[{\"x\":4},{\"x\":9,\"y\":7}]},"
             + "\"landmarks\":[{\"type\":\"NOSE_TIP\",\"position\":{\"x\":1.5,\"y\":-2,\"z\":0.25}},{\"type\":\"CHIN_GNATHION\",\"position\":{\"x\":3}}],"
-            + "\"rollAngle\":-4.5,\"joyLikelihood\":\"VERY_LIKELY\"},{\"landmarks\":[]}]}"));
+            + "\"rollAngle\":-4.5,\"detectionConfidence\":0.984375,\"joyLikelihood\":\"VERY_LIKELY\"},{\"landmarks\":[]}]}"));
         Set(drawer, "_colorTags", new List<TagColorAssociation>
         {
             new TagColorAssociation(Color.red, "NOSE_TIP\n\nLEFT_EYE"),
@@ -145,10 +145,14 @@ public class HelpersTests : HostTest
         Assert.Equal(new[] { 2450, 3100 }, renderer.materials.Select(m => m.renderQueue));
         GameObject masked = Inactive("Masked");
         renderer = masked.AddComponent<Renderer>();
-        renderer.materials = new[] { new Material(Shader.Find("A")), new Material(Shader.Find("B")) };
+        Material shared = new Material(Shader.Find("A"));
+        renderer.materials = new[] { shared, new Material(Shader.Find("B")) };
+        Renderer other = new GameObject("Other").AddComponent<Renderer>();
+        other.materials = new[] { shared };
         masked.AddComponent<MaskedObject>();
         masked.SetActive(true);
         Assert.Equal(new[] { 3000, 2000 }, renderer.materials.Select(m => m.renderQueue));
+        Assert.Equal(2000, other.materials[0].renderQueue);
 
         VelocityLimitZone zone = new GameObject("Zone").AddComponent<VelocityLimitZone>();
         GameObject body = new GameObject("Body");

@@ -37,9 +37,9 @@ public class UiTests : HostTest
         Assert.True(Vector2.Distance(expected, actual) < tolerance, "expected " + expected + " got " + actual);
     }
 
-    private static Touch Finger(int id, float x, float y)
+    private static Touch Finger(float x, float y)
     {
-        return new Touch { fingerId = id, position = new Vector2(x, y), phase = TouchPhase.Moved };
+        return new Touch { position = new Vector2(x, y) };
     }
 
     [Fact]
@@ -423,16 +423,16 @@ public class UiTests : HostTest
         panel.OnInteractionEnd = () => ended++;
         Host.Step();
 
-        Host.SetTouches(Finger(0, 540, 960));
+        Host.SetTouches(Finger(540, 960));
         Host.Step();
-        Host.SetTouches(Finger(0, 648, 960));
+        Host.SetTouches(Finger(648, 960));
         Host.Step();
         Near(new Vector2(0.5f, 0.4f), rt.anchorMin);
         Assert.Equal(1, started);
-        Host.SetTouches(Finger(0, 864, 1152));
+        Host.SetTouches(Finger(864, 1152));
         Host.Step();
         Near(new Vector2(0.7f, 0.5f), rt.anchorMin);
-        Host.SetTouches(Finger(0, 1080, 1152));
+        Host.SetTouches(Finger(1080, 1152));
         Host.Step();
         Near(new Vector2(0.8f, 0.5f), rt.anchorMin);
         Host.SetTouches();
@@ -450,19 +450,19 @@ public class UiTests : HostTest
         Assert.Equal(1, ended);
 
         Vector2 center = new Vector2(0.9f, 0.6f);
-        Host.SetTouches(Finger(0, 900, 1152), Finger(1, 1000, 1152));
+        Host.SetTouches(Finger(900, 1152), Finger(1000, 1152));
         Host.Step();
-        Host.SetTouches(Finger(0, 875, 1152), Finger(1, 1025, 1152));
+        Host.SetTouches(Finger(875, 1152), Finger(1025, 1152));
         Host.Step();
         Near(new Vector2(0.3f, 0.3f), rt.anchorMax - rt.anchorMin);
         Near(center, (rt.anchorMin + rt.anchorMax) * 0.5f);
-        Host.SetTouches(Finger(0, 837.5f, 1152), Finger(1, 1062.5f, 1152));
+        Host.SetTouches(Finger(837.5f, 1152), Finger(1062.5f, 1152));
         Host.Step();
         Near(new Vector2(0.3f, 0.3f), rt.anchorMax - rt.anchorMin);
-        Host.SetTouches(Finger(0, 925, 1152), Finger(1, 975, 1152));
+        Host.SetTouches(Finger(925, 1152), Finger(975, 1152));
         Host.Step();
         Near(new Vector2(0.3f, 0.3f), rt.anchorMax - rt.anchorMin);
-        Host.SetTouches(Finger(0, 920, 1152), Finger(1, 980, 1152));
+        Host.SetTouches(Finger(920, 1152), Finger(980, 1152));
         Host.Step();
         Near(new Vector2(0.36f, 0.36f), rt.anchorMax - rt.anchorMin);
     }

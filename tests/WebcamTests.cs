@@ -52,7 +52,6 @@ public class WebcamTests : HostTest
     [Fact]
     public void PreviewSwitchesCameraAndTakePictureFreezesOnScreenProportionedStill()
     {
-        Host.Cameras = "back,front";
         GameObject parent = Inactive("Parent");
         GameObject gameObject = Inactive("Preview", parent.transform);
         gameObject.AddComponent<OrientationCheck>();

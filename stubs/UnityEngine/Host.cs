@@ -24,8 +24,8 @@ namespace UnityEngine
         public static int ScreenHeight = 1920;
         /// <summary>APP_WEBCAM_IMAGE: image file the webcam shows; none gives a generated test pattern.</summary>
         public static string WebcamImage;
-        /// <summary>APP_CAMERAS: the webcam devices, e.g. "front,back"; empty for none.</summary>
-        public static string Cameras = "front,back";
+        /// <summary>APP_CAMERAS: the webcam devices, e.g. "back,front"; empty for none.</summary>
+        public static string Cameras = "back,front";
         /// <summary>APP_PERMISSION_ANSWER: what the simulated user answers to a permission request (grant or deny).</summary>
         public static bool GrantPermissions = true;
         /// <summary>Android permissions already granted (tests add to it).</summary>
@@ -164,7 +164,7 @@ namespace UnityEngine
             ScreenWidth = 1080;
             ScreenHeight = 1920;
             WebcamImage = null;
-            Cameras = "front,back";
+            Cameras = "back,front";
             GrantPermissions = true;
             GrantedPermissions.Clear();
             SystemBrightness = 128;

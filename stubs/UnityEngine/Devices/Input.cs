@@ -1,4 +1,4 @@
-// Stand-in for Unity: UnityEngine.Input, Touch, TouchPhase and KeyCode. The state is what the host side sets
+// Stand-in for Unity: UnityEngine.Input, Touch and KeyCode. The state is what the host side sets
 // through Host (SetMouse, PressKey, SetTouches, SetDeviceOrientation); a press (mouse button or key) reads as "down" during the next frame only.
 using System.Collections.Generic;
 
@@ -10,16 +10,9 @@ namespace UnityEngine
         RightArrow,
     }
 
-    public enum TouchPhase
-    {
-        Moved,
-    }
-
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public TouchPhase phase { get; set; }
     }
 
     public static class Input

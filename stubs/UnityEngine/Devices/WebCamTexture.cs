@@ -1,5 +1,5 @@
 // Stand-in for Unity: UnityEngine.WebCamTexture and WebCamDevice. The devices come from Host.Cameras
-// ("front,back": a device of that name each, "front..." ones front-facing; "" for none). While playing, a new
+// ("back,front": a device of that name each, "front..." ones front-facing; "" for none). While playing, a new
 // frame arrives at the start of every frame: the image file named by Host.WebcamImage, else a generated
 // 640x480 test pattern that changes from frame to frame. Until the first frame the size is a 16x16
 // placeholder, as on devices. The rotation is what Host.WebcamRotationAngle says.

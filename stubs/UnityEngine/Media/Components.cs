@@ -5,12 +5,25 @@ namespace UnityEngine
     public class Renderer : Component
     {
         private Material[] _materials = new Material[0];
+        private bool _ownCopies;
 
-        /// <summary>This renderer's own materials (a new array of the same instances).</summary>
+        /// <summary>This renderer's own materials: the first read after a set replaces them with copies, as a device does.</summary>
         public Material[] materials
         {
-            get { return (Material[])_materials.Clone(); }
-            set { _materials = value == null ? new Material[0] : (Material[])value.Clone(); }
+            get
+            {
+                if (!_ownCopies)
+                {
+                    _ownCopies = true;
+                    _materials = System.Array.ConvertAll(_materials, m => m == null ? null : new Material(m));
+                }
+                return (Material[])_materials.Clone();
+            }
+            set
+            {
+                _materials = value == null ? new Material[0] : (Material[])value.Clone();
+                _ownCopies = false;
+            }
         }
 
         public int sortingOrder { get; set; }

@@ -25,6 +25,14 @@ namespace UnityEngine
         {
         }
 
+        /// <summary>A copy with the source's name, queue and float properties.</summary>
+        internal Material(Material source)
+        {
+            name = source.name;
+            renderQueue = source.renderQueue;
+            _floats = new Dictionary<string, float>(source._floats);
+        }
+
         /// <summary>The draw order; 2000 (opaque geometry) until set.</summary>
         public int renderQueue { get; set; } = 2000;
 

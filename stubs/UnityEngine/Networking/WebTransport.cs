@@ -114,7 +114,7 @@ namespace UnityEngine.Networking
         }
 
         /// <summary>"host1,host2=http://127.0.0.1:5080[;...]": a listed host gets the base URL's scheme, host and port.</summary>
-        private static Uri Map(Uri uri, string hostMap)
+        internal static Uri Map(Uri uri, string hostMap)
         {
             if (string.IsNullOrEmpty(hostMap))
             {

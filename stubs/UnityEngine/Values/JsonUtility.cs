@@ -1,7 +1,9 @@
 // Stand-in for Unity: UnityEngine.JsonUtility, reading public fields (and [SerializeField]
-// private ones) through Newtonsoft.Json; properties are ignored, keys absent from the JSON leave defaults.
+// private ones) through Newtonsoft.Json; properties are ignored, keys absent from the JSON leave defaults,
+// and a number with a fraction fills an int field with its whole part.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Reflection;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
@@ -13,11 +15,32 @@ namespace UnityEngine
         private static readonly JsonSerializerSettings _settings = new JsonSerializerSettings
         {
             ContractResolver = new FieldsOnlyResolver(),
+            Converters = { new WholePartConverter() },
         };
 
         public static T FromJson<T>(string json)
         {
             return JsonConvert.DeserializeObject<T>(json, _settings);
+        }
+
+        private class WholePartConverter : JsonConverter
+        {
+            public override bool CanWrite => false;
+
+            public override bool CanConvert(Type objectType)
+            {
+                return objectType == typeof(int);
+            }
+
+            public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+            {
+                return (int)Math.Truncate(Convert.ToDouble(reader.Value, CultureInfo.InvariantCulture));
+            }
+
+            public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
+            {
+                throw new NotSupportedException();
+            }
         }
 
         private class FieldsOnlyResolver : DefaultContractResolver

@@ -1,11 +1,14 @@
 // Stand-in for Unity: UnityEngine.Video.VideoPlayer — a clock-driven player; nothing is decoded or shown.
-// Every video, whatever its url, is 300 frames at 30 frames per second, i.e. 10 s. A prepare (Prepare, or Play on an
-// unprepared player) completes at the start of the next frame with prepareCompleted; from then on the
-// clock advances by Time.deltaTime each frame while playing, on an active and enabled player. At the end
-// loopPointReached is raised and playback stops on the last frame. Setting frame seeks; seekCompleted
-// follows on the next frame. Stop rewinds and unprepares.
+// A prepare (Prepare, or Play on an unprepared player) completes at the start of the next frame with
+// prepareCompleted, once the system's `ffprobe` has read the clip's frame count and frame rate from its
+// file or URL (host names mapped as Host.HostMap says); a clip it cannot read is never prepared. From
+// then on the clock advances by Time.deltaTime each frame while playing, on an active and enabled
+// player. At the end loopPointReached is raised and playback stops on the last frame. Setting frame
+// seeks; seekCompleted follows on the next frame. Stop rewinds and unprepares.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
 
 namespace UnityEngine.Video
 {
@@ -13,15 +16,14 @@ namespace UnityEngine.Video
     {
         public delegate void EventHandler(VideoPlayer source);
 
-        private const ulong VideoFrameCount = 300;
-        private const float VideoFrameRate = 30f;
-
         private static readonly List<VideoPlayer> _tracked = new List<VideoPlayer>();
         private readonly Dictionary<ushort, AudioSource> _audioSources = new Dictionary<ushort, AudioSource>();
         private string _url;
         private bool _preparing;
         private bool _seeking;
         private double _time;
+        private ulong _frameCount;
+        private float _frameRate;
 
         public event EventHandler prepareCompleted;
         public event EventHandler loopPointReached;
@@ -44,9 +46,9 @@ namespace UnityEngine.Video
         public bool isPrepared { get; private set; }
         public bool isPlaying { get; private set; }
         /// <summary>0 until prepared.</summary>
-        public ulong frameCount => isPrepared ? VideoFrameCount : 0;
+        public ulong frameCount => isPrepared ? _frameCount : 0;
         /// <summary>0 until prepared.</summary>
-        public float frameRate => isPrepared ? VideoFrameRate : 0f;
+        public float frameRate => isPrepared ? _frameRate : 0f;
 
         /// <summary>The frame the clock is on; setting it seeks there.</summary>
         public long frame
@@ -136,13 +138,47 @@ namespace UnityEngine.Video
             _tracked.Clear();
         }
 
+        /// <summary>Reads the clip's frame count and frame rate with ffprobe; false when it cannot.</summary>
+        private bool Probe()
+        {
+            string source = _url.StartsWith("http") ? Networking.WebTransport.Map(new Uri(_url), Host.HostMap).ToString() : _url;
+            ProcessStartInfo start = new ProcessStartInfo("ffprobe")
+            {
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+            };
+            foreach (string argument in new[] { "-v", "error", "-select_streams", "v:0", "-show_entries", "stream=r_frame_rate,nb_frames", "-of", "csv=p=0", source })
+            {
+                start.ArgumentList.Add(argument);
+            }
+            string output;
+            using (Process process = Process.Start(start))
+            {
+                process.BeginErrorReadLine();
+                output = process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
+            }
+            // One line: the frame rate as a fraction, then the frame count, e.g. "30000/1001,90".
+            string[] fields = output.Trim().Split('/', ',');
+            if (fields.Length != 3 || !float.TryParse(fields[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float rate)
+                || !float.TryParse(fields[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float per) || !ulong.TryParse(fields[2], out _frameCount))
+            {
+                return false;
+            }
+            _frameRate = rate / per;
+            return _frameRate > 0f;
+        }
+
         private void Advance(float deltaTime)
         {
             if (_preparing)
             {
                 _preparing = false;
-                isPrepared = true;
-                prepareCompleted?.Invoke(this);
+                isPrepared = Probe();
+                if (isPrepared)
+                {
+                    prepareCompleted?.Invoke(this);
+                }
                 return;
             }
             if (_seeking)
