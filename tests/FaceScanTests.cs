@@ -37,7 +37,7 @@ public class FaceScanTests : HostTest
             Assert.Equal(11, PlayerPrefs.GetInt("skin_tone", -1));
             Assert.Equal(2, FaceAnalizer._namedEyeColor.Id);
             Assert.Equal(11, FaceAnalizer._namedFaceColor.Id);
-            Assert.Single(FirebaseAnalytics.LoggedEvents.Where(e => e == "Face_Scan state=Completed"));
+            Assert.Single(FirebaseAnalytics.LoggedEvents, e => e == "Face_Scan state=Completed");
         }
     }
 
