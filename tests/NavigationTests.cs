@@ -9,10 +9,14 @@ public class NavigationTests : HostTest
     [Fact]
     public void PlayerLaunchWithSettingsGoesToIntroThenPermissionsAndGrantedBringsCameraWithFeedsAndMirror()
     {
-        string[] settings = { "APP_SCREEN_SIZE=720x1280", "APP_CAMERAS=frontwide,rear", "APP_PERMISSION_ANSWER=deny", "APP_SCREEN_BRIGHTNESS=37", "APP_HOST_MAP=content.example=http://127.0.0.1:5080" };
-        foreach (string setting in settings)
+        string[,] settings =
         {
-            System.Environment.SetEnvironmentVariable(setting.Split('=')[0], setting.Substring(setting.IndexOf('=') + 1));
+            { "APP_SCREEN_SIZE", "720x1280" }, { "APP_CAMERAS", "frontwide,rear" }, { "APP_PERMISSION_ANSWER", "deny" },
+            { "APP_SCREEN_BRIGHTNESS", "37" }, { "APP_HOST_MAP", "content.example=http://127.0.0.1:5080" },
+        };
+        for (int i = 0; i < settings.GetLength(0); i++)
+        {
+            System.Environment.SetEnvironmentVariable(settings[i, 0], settings[i, 1]);
         }
         try
         {
@@ -20,9 +24,9 @@ public class NavigationTests : HostTest
         }
         finally
         {
-            foreach (string setting in settings)
+            for (int i = 0; i < settings.GetLength(0); i++)
             {
-                System.Environment.SetEnvironmentVariable(setting.Split('=')[0], null);
+                System.Environment.SetEnvironmentVariable(settings[i, 0], null);
             }
         }
         Assert.Equal(new object[] { 720, 1280, "frontwide,rear", false, 37, "content.example=http://127.0.0.1:5080" }, new object[] { Host.ScreenWidth, Host.ScreenHeight, Host.Cameras, Host.GrantPermissions, Host.SystemBrightness, Host.HostMap });
