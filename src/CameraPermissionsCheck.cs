@@ -95,9 +95,10 @@ public class CameraPermissionsCheck : MonoBehaviour
 
     private IEnumerator CameraCheckRoutine()
     {
-        // A request is sent only when the status reads Denied. Any other status goes straight to
-        // the final check.
-        if (NativePermissionChecks.GetCameraAuthorizationStatus() == CameraAuthorizationStatus.Denied)
+        // A request is sent when the status reads Denied or NotDetermined. Any other status goes
+        // straight to the final check.
+        var requestStatus = NativePermissionChecks.GetCameraAuthorizationStatus();
+        if (requestStatus == CameraAuthorizationStatus.Denied || requestStatus == CameraAuthorizationStatus.NotDetermined)
         {
             Debug.Log("---- Request access to camera.");
             NativePermissionChecks.RequestCameraAccess();

@@ -150,7 +150,13 @@ public class FaceAnalizer : MonoBehaviour
 
         // Texture rows start at the bottom, while landmark y counts down from the top of the
         // image. Flipping lines the two up: with height 480, row 0 swaps with row 479.
-        _faceTextureRequested = FlipTexture(_faceTextureRequested);
+        // The unflipped copy this component made is released once replaced.
+        Texture2D unflipped = _faceTextureRequested;
+        _faceTextureRequested = FlipTexture(unflipped);
+        if (unflipped != _faceTexture2DTest)
+        {
+            Destroy(unflipped);
+        }
 
         Sprite _faceSprite = Sprite.Create(
             _faceTextureRequested,

@@ -633,7 +633,16 @@ public class FrontCamera : MonoBehaviour
         // wait
         yield return null;
 
-        File.WriteAllBytes(filepath, bytes);
+        try
+        {
+            File.WriteAllBytes(filepath, bytes);
+        }
+        catch
+        {
+            // Cleared on a failed write too, so later saves are not blocked.
+            _isSaving = false;
+            throw;
+        }
 
         if (callback != null)
         {
@@ -726,10 +735,15 @@ public class FrontCamera : MonoBehaviour
     private void BlitWebcamToPreviewTexture()
     {
         // make sure we can write into our texture
+        if(_renderTexture != null && (_renderTexture.width != UprigthFrameWidth || _renderTexture.height != UprigthFrameHeight))
+        {
+            // Released when the upright frame size has changed since it was created.
+            CleanUpPreview();
+        }
+
         if(_renderTexture == null)
         {
-            // Created once at the upright size of the first capture and not recreated if that size
-            // changes.
+            // Created at the upright size of the current capture.
             _renderTexture = new RenderTexture(UprigthFrameWidth, UprigthFrameHeight, 0, RenderTextureFormat.ARGB32, RenderTextureReadWrite.Linear);
         }
         else
@@ -771,6 +785,11 @@ public class FrontCamera : MonoBehaviour
         {
             // just to initialize
             _saveTexture = new Texture2D(newWidth, _renderTexture.height, TextureFormat.ARGB32, false);
+        }
+        else if (_saveTexture.width != newWidth || _saveTexture.height != _renderTexture.height)
+        {
+            // Resized to match the current crop, as MakeThumbnail does with the thumbnail.
+            _saveTexture.Resize(newWidth, _renderTexture.height, TextureFormat.ARGB32, false);
         }
 
         _saveTexture.name = "_saveTexture";

@@ -1,7 +1,7 @@
 public static class NativePermissionChecks
 {
     private const string PERMISSION_CAMERA = "android.permission.CAMERA";
-    private const string PERMISSION_RECEIVE_WAP_PUSH = "android.permission.RECEIVE_WAP_PUSH";
+    private const string PERMISSION_POST_NOTIFICATIONS = "android.permission.POST_NOTIFICATIONS";
 
     /// <summary>
     /// False while a request is pending, true once either callback has run; callers poll it.
@@ -41,7 +41,7 @@ public static class NativePermissionChecks
 
     public static bool IsRemotePushNotificationAuthorized()
     {
-        return AndroidPermissionsManager.IsPermissionGranted(PERMISSION_RECEIVE_WAP_PUSH);
+        return AndroidPermissionsManager.IsPermissionGranted(PERMISSION_POST_NOTIFICATIONS);
     }
 
     /// <summary>

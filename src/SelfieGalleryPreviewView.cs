@@ -135,9 +135,11 @@ public class SelfieGalleryPreviewView : BaseView
             {
                 yield return www;
 
-                _selfie = new Texture2D(www.texture.width, www.texture.height, TextureFormat.ARGB32, false);
+                // Each read of www.texture makes a new texture, so it is read once.
+                Texture2D loaded = www.texture;
+                _selfie = new Texture2D(loaded.width, loaded.height, TextureFormat.ARGB32, false);
 
-                DestroyImmediate(www.texture);
+                DestroyImmediate(loaded);
             }
         }
 

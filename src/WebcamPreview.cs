@@ -420,11 +420,14 @@ public class WebcamPreview : MonoBehaviour
         var adjustedWidth = tempRenderTexture.height * (Screen.width) / (Screen.height);
         var adjustedXStart = (tempRenderTexture.width) * 0.5f - (adjustedWidth) * 0.5f;
 
-        // Created only on the first capture and reused afterwards, so its size is fixed by that
-        // first capture.
+        // Created on the first capture and reused afterwards, resized when the crop size changes.
         if (_screenshot == null)
         {
             _screenshot = new Texture2D(adjustedWidth, tempRenderTexture.height, TextureFormat.ARGB32, false);
+        }
+        else if (_screenshot.width != adjustedWidth || _screenshot.height != tempRenderTexture.height)
+        {
+            _screenshot.Resize(adjustedWidth, tempRenderTexture.height, TextureFormat.ARGB32, false);
         }
         _screenshot.name = "Screenshot_" + Time.time;
 

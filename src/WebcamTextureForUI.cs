@@ -290,14 +290,13 @@ public class WebcamTextureForUI
 			return;
 		}
 
-		if (!WebCamTexture.isPlaying)
+		if (WebCamTexture.isPlaying)
 		{
-			return;
+			WebCamTexture.Stop();
 		}
 
-		WebCamTexture.Stop();
-		// Releases the texture, so the next Play goes through Init and builds a new one. A texture
-		// that exists but is not playing is left as is.
+		// Releases the texture, so the next Play goes through Init and builds a new one, whether
+		// or not it was playing.
 		UpdateCaller.UnSubscriveToUpdate(Update);
 
 		MonoBehaviour.Destroy(WebCamTexture);
@@ -350,9 +349,9 @@ public class WebcamTextureForUI
 	/// </summary>
 	public void HasPermissions(System.Action<bool> onComplete)
 	{
-		// The texture must exist and be playing. The answer arrives one second later through a
-		// coroutine.
-		if (!WebCamTexture.isPlaying)
+		// The texture must exist; it may not be playing yet while the request is pending. The
+		// answer arrives one second later through a coroutine.
+		if (WebCamTexture == null)
 		{
 			Debug.LogError("To check for permissions you must Call Play() first.");
 			return;
@@ -371,17 +370,13 @@ public class WebcamTextureForUI
 	public static void CheckCameraPermissions(System.Action<bool> onComplete)
 	{
 		// This throwaway instance has no RawImage and exists only to trigger the permission
-		// request. It is stopped once the answer arrives.
+		// request. It is stopped once the answer arrives, playing or not.
 		WebcamTextureForUI tempWebCamTextureForUI = new WebcamTextureForUI(null, true, CameraMirrorPlatformRule.AnyPlatform);
 		tempWebCamTextureForUI.HasPermissions(hasPermissions =>
 		{
 			tempWebCamTextureForUI.Stop();
 			onComplete(hasPermissions);
 		});
-		if (!tempWebCamTextureForUI.IsPlaying())
-		{
-			tempWebCamTextureForUI.Stop();
-		}
 	}
 
 	//------ RESOLUTION AND ROTATION
@@ -517,9 +512,10 @@ public class WebcamTextureForUI
 
 	private bool DoesShouldMirrorHorizontally()
 	{
-		// Only front-facing cameras are mirrored, and only under OnlyMobile or AnyPlatform.
+		// Only front-facing cameras are mirrored: under AnyPlatform always, under OnlyMobile on a
+		// mobile platform.
 		return CurrentDeviceIsFrontFacing() && (
-					CameraMirrorRule == CameraMirrorPlatformRule.OnlyMobile ||
+					(CameraMirrorRule == CameraMirrorPlatformRule.OnlyMobile && Application.isMobilePlatform) ||
 					CameraMirrorRule == CameraMirrorPlatformRule.AnyPlatform
 				);
 	}

@@ -312,7 +312,7 @@ public class WebcamTextureManager
 	private bool ShouldMirrorHorizontally()
 	{
 		return CurrentDeviceIsFrontFacing() && (
-			CameraMirrorRule == CameraMirrorPlatformRule.OnlyMobile ||
+			(CameraMirrorRule == CameraMirrorPlatformRule.OnlyMobile && Application.isMobilePlatform) ||
 			CameraMirrorRule == CameraMirrorPlatformRule.AnyPlatform
 		);
 	}

@@ -117,6 +117,29 @@ public class CameraTests : HostTest
         Assert.Equal(new[] { 1.5f, 2f, 1f }, zooms);
     }
 
+    [Fact]
+    public void SavesGoOnAfterAFailedWriteAndCapturesFollowARotation()
+    {
+        File.WriteAllBytes(Host.WebcamImage, new Texture2D(320, 180).EncodeToPNG());
+        Host.WebcamRotationAngle = 90;
+        FrontCamera camera = MakeCamera(out _, out _);
+        Host.Run(0.1f);
+        camera.SavePictureAsJPG(Path.Combine(Root, "missing", "a.jpg"), null);
+        Host.Run(0.2f);
+        Texture2D saved = null;
+        camera.SavePictureAsJPG(Path.Combine(Root, "b.jpg"), t => saved = t);
+        Host.Run(0.2f);
+        Assert.True(File.Exists(Path.Combine(Root, "b.jpg")));
+        Assert.Equal((180, 320), (saved.width, saved.height));
+
+        // The device turns to landscape: the next capture takes the new upright size.
+        Host.WebcamRotationAngle = 0;
+        (Host.ScreenWidth, Host.ScreenHeight) = (1920, 1080);
+        camera.TakePictureAndGetTexture(t => saved = t);
+        Host.Run(0.1f);
+        Assert.Equal((320, 180), (saved.width, saved.height));
+    }
+
     private static FrontCamera MakeCamera(out RawImage image, out AspectRatioFitter fitter, float maxZoom = 2f)
     {
         GameObject root = Inactive("FrontCamera");

@@ -94,7 +94,7 @@ public class HelpersTests : HostTest
         Assert.Equal(new Vector3(1.5f, -2f, 0.25f), face.landmarks[0].position);
         Assert.Equal(new Vector3(3f, 0f, 0f), face.landmarks[1].position);
         Assert.Equal(new Vector2(4f, 0f), face.boundingPoly.vertices[0]);
-        Assert.Equal(-4.5, face.rollAngle);
+        Assert.Equal((-4.5, 0.984375), (face.rollAngle, face.detectionConfidence));
         Assert.Equal("VERY_LIKELY", face.joyLikelihood);
         Dictionary<string, Color> colours = Get<Dictionary<string, Color>>(drawer, "_colorsByTag");
         Assert.Equal(3, colours.Count);

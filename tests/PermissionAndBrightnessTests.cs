@@ -94,6 +94,14 @@ public class PermissionAndBrightnessTests : HostTest
     }
 
     [Fact]
+    public void PushNotificationsAreAuthorizedOnceTheirPermissionIsGranted()
+    {
+        Assert.False(NativePermissionChecks.IsRemotePushNotificationAuthorized());
+        Host.GrantedPermissions.Add("android.permission.POST_NOTIFICATIONS");
+        Assert.True(NativePermissionChecks.IsRemotePushNotificationAuthorized());
+    }
+
+    [Fact]
     public void BrightnessToggleSliderAndButtonsSetTheWindowBrightness()
     {
         AppData.OriginalBrightness = -1f;

@@ -1,3 +1,4 @@
+using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -39,7 +40,7 @@ public class WebcamTests : HostTest
     }
 
     [Fact]
-    public void CheckCameraPermissionsAnswersTrueOnceTheCameraRuns()
+    public void CheckCameraPermissionsAnswersAfterASecondAndReleasesACameraThatDoesNotRun()
     {
         bool? answer = null;
         WebcamTextureForUI.CheckCameraPermissions(granted => answer = granted);
@@ -47,6 +48,16 @@ public class WebcamTests : HostTest
         Assert.Null(answer);
         Host.Run(0.3f);
         Assert.True(answer);
+
+        // No camera to start: the answer is still given, and Stop releases the texture.
+        Host.Cameras = "";
+        answer = null;
+        WebcamTextureForUI.CheckCameraPermissions(granted => answer = granted);
+        Host.Run(1.2f);
+        Assert.False(answer);
+        WebcamTextureForUI idle = new WebcamTextureForUI(null, true);
+        idle.Stop();
+        Assert.Null(Get<WebCamTexture>(idle, "WebCamTexture"));
     }
 
     [Fact]
@@ -86,5 +97,15 @@ public class WebcamTests : HostTest
         Assert.Equal(1080f / 1920f, fitter.aspectRatio, 3);
         Assert.Equal(back.GetPixels32()[10 * 640 + 185], Pixel(still, 0, 10));
         Assert.Same(still, image.texture);
+
+        // The other camera gives 320x240 frames: the next still takes their proportioned size.
+        Host.WebcamImage = Path.Combine(Root, "small.png");
+        Directory.CreateDirectory(Root);
+        File.WriteAllBytes(Host.WebcamImage, new Texture2D(320, 240).EncodeToPNG());
+        preview.SwitchCamera();
+        Host.Run(0.2f);
+        preview.TakePicture();
+        Host.Run(0.2f);
+        Assert.Equal((135, 240), (image.texture.width, image.texture.height));
     }
 }

@@ -48,7 +48,7 @@ namespace VisionAPIData
 		public double rollAngle;
 		public double panAngle;
 		public double tiltAngle;
-		public int detectionConfidence;
+		public double detectionConfidence;
 		public double landmarkingConfidence;
 		/// <summary>
 		/// Likelihoods stay as the service's enum names, such as "VERY_LIKELY", rather than

@@ -18,6 +18,12 @@ namespace UnityEngine
             get { return RuntimePlatform.Android; }
         }
 
+        /// <summary>True, as the platform is Android.</summary>
+        public static bool isMobilePlatform
+        {
+            get { return true; }
+        }
+
         public static bool isPlaying
         {
             get { return true; }

@@ -253,7 +253,7 @@ namespace FrostweepGames.Plugins.GoogleCloud.Vision
 	{
 		public BoundingPoly boundingPoly;
 		public double confidence;
-		public double mportanceFraction;
+		public double importanceFraction;
 	}
 
 	[System.Serializable]
