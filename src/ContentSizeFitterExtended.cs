@@ -159,9 +159,10 @@ public class ContentSizeFitterExtended : MonoBehaviour
         {
             Vector2 currentAnchorPos = child.GetAnchorsPosition();
 
-            // X anchors scale from the left edge and Y anchors from the top, e.g. anchor y 0.5
+            // X anchors scale from the left edge and Y anchors from the top, so each child keeps
+            // its pixel place, e.g. anchor x 0.5 with a diff of 0.2 moves to 0.4, and anchor y 0.5
             // with a diff of 0.2 moves to 0.6.
-            child.SetAnchorsPosition(currentAnchorPos + new Vector2(diff.x * currentAnchorPos.x, diff.y * (1 - currentAnchorPos.y)));
+            child.SetAnchorsPosition(currentAnchorPos + new Vector2(-diff.x * currentAnchorPos.x, diff.y * (1 - currentAnchorPos.y)));
         }
     }
     #endregion

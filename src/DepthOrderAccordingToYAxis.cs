@@ -24,8 +24,11 @@ public class DepthOrderAccordingToYAxis : MonoBehaviour
     void OnRenderObject()
     {
 		    #if UNITY_EDITOR
-		    if(!Application.isPlaying && !ApplyInPlayMode)
-		    	ApplyDepthToItems();
+		    if(!Application.isPlaying)
+		    {
+		    	if(ApplyInEditorMode)
+		    		ApplyDepthToItems();
+		    }
 		    else
 		    #endif
 		    if(ApplyInPlayMode)
@@ -45,8 +48,10 @@ public class DepthOrderAccordingToYAxis : MonoBehaviour
     		// with this the item more down in the screen its over the items up in the screen
     		if(x.transform.position.y > y.transform.position.y)
     			return -1;
-    		else
+    		else if(x.transform.position.y < y.transform.position.y)
     			return 1;
+    		else
+    			return 0;
     	});
     	
     	int currentSortingOrder = 0;

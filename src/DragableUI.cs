@@ -173,11 +173,10 @@ public class DragableUI : MonoBehaviour
 
     private void Dispose()
     {
-        // Assigning null removes every subscriber of these shared events, not only this
-        // component's handlers.
-        TouchAndClick.Instance.OnPinchMoves = null;
-        TouchAndClick.Instance.OnDragStart = null;
-        TouchAndClick.Instance.OnDrag = null;
+        // Only this component's handlers leave the shared events; other panels keep theirs.
+        TouchAndClick.Instance.OnPinchMoves -= OnPinch;
+        TouchAndClick.Instance.OnDragStart -= OnDragStart;
+        TouchAndClick.Instance.OnDrag -= OnDrag;
     }
     #endregion
 } 

@@ -130,6 +130,7 @@ public class SelfieView : BaseView
         {
             DestroyImmediate( _latestSavedThumbnail );
             _latestSavedThumbnail = null;
+            AppData.ShouldUpdateThumbnail = false;
         }
 
         UpdateThumbnail

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// ExecuteInEditMode makes Awake run in the editor too. With ApplyInEditMode set it returns there
+/// ExecuteInEditMode makes Awake run in the editor too. Without ApplyInEditMode it returns there
 /// and applies only in play mode.
 /// </summary>
 [ExecuteInEditMode]
@@ -18,7 +18,7 @@ public class SetRenderQueue : MonoBehaviour
 
 	protected void Awake ()
 	{
-		if (ApplyInEditMode && !Application.isPlaying)
+		if (!ApplyInEditMode && !Application.isPlaying)
 		{
 			return;
 		}

@@ -177,6 +177,7 @@ public class SimpleLayoutGroup : MonoBehaviour
             NextItemY = ContentHeight;
             NextItemX = 0;
             Rows++;
+            Columns = 0;
         }
 
         paddingToAdd = 0;
@@ -229,6 +230,7 @@ public class SimpleLayoutGroup : MonoBehaviour
             NextItemX = ContentWidth;
             NextItemY = 0;
             Columns++;
+            Rows = 0;
         }
 
         paddingToAdd = 0;

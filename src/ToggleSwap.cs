@@ -22,8 +22,9 @@ public class ToggleSwap : MonoBehaviour
         }
 
         // Added on enable and removed on disable, so re-enabling does not stack listeners. The
-        // sprite changes only when the value changes.
+        // sprite is set to the current value here and then follows each change.
         _toggle.onValueChanged.AddListener (Swap);
+        Swap (_toggle.isOn);
     }
 
     private void 

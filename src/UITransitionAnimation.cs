@@ -230,6 +230,12 @@ public class UITransitionAnimation : MonoBehaviour
 		//garante que as referencias estao linkadas
 		LoadReferences();
 
+		// An outro may come before any intro, so the defaults it moves from are saved here too.
+		if(DefaultValuesSaved == false)
+		{
+			SaveDefaultValues();
+		}
+
 		//mata todas as animacoes que estejam em execucao
 		CancelRunningTweens();
 
@@ -739,7 +745,8 @@ public class UITransitionAnimation : MonoBehaviour
 			// With OutroDuration 0.5, fractions 0.5 and 0.5, no delay and scale 1, the fade starts
 			// at 0.25 s and lasts 0.25 s, so it ends at 0.5 s together with the move.
 			FadeTween = cg.DOFade( 0, OutroDuration * OutroExtraFadeDuration * OutroTimeScale)
-								.SetDelay((delay + OutroDuration * OutroExtraFadeDelay) * OutroTimeScale);
+								.SetDelay((delay + OutroDuration * OutroExtraFadeDelay) * OutroTimeScale)
+								.SetUpdate(UseUpdate);
 		}
 		else if(img != null)	//caso tenha um image
 		{

@@ -38,6 +38,6 @@ public class UnfilledSlider : MonoBehaviour
         postFillWidth -= _handle.rect.width * 0.5f;
 
         _preFill.sizeDelta = new Vector2 (preFillWidth, _preFill.sizeDelta.y);
-        _postFill.sizeDelta = new Vector2 (postFillWidth, _preFill.sizeDelta.y);
+        _postFill.sizeDelta = new Vector2 (postFillWidth, _postFill.sizeDelta.y);
     }
 }

@@ -13,7 +13,10 @@ public class VelocityLimitZone : MonoBehaviour
 
 	void OnTriggerEnter(Collider collider)
 	{
-		Rigidbody rigidbody = collider.gameObject.GetComponent<Rigidbody>();
+		// The body may sit on a parent of the collider; a collider without one is not limited.
+		Rigidbody rigidbody = collider.attachedRigidbody;
+		if (rigidbody == null)
+			return;
 
 		if(debugLog)
 			Debug.Log(rigidbody.velocity);

@@ -68,6 +68,7 @@ public class GalleryTests : HostTest
             Assert.False(File.Exists(Thumb(name)));
         }
         Assert.True(File.Exists(Full(march20)) && File.Exists(Thumb(march20)));
+        Assert.True(AppData.ShouldUpdateThumbnail);
         Assert.Equal(new[] { "March 2024 1" }, Headers());
         Assert.False(_options.gameObject.activeSelf);
         Assert.False(Cell(march20)._toggle.isOn);

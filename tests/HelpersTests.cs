@@ -158,8 +158,16 @@ public class HelpersTests : HostTest
         GameObject body = new GameObject("Body");
         Rigidbody rigidbody = body.AddComponent<Rigidbody>();
         rigidbody.velocity = new Vector3(5f, -2000f, -3f);
-        typeof(VelocityLimitZone).GetMethod("OnTriggerEnter", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(zone, new object[] { body.AddComponent<Collider>() });
+        MethodInfo enter = typeof(VelocityLimitZone).GetMethod("OnTriggerEnter", BindingFlags.Instance | BindingFlags.NonPublic);
+        enter.Invoke(zone, new object[] { body.AddComponent<Collider>() });
         Assert.Equal(new Vector3(0f, -1000f, -3f), rigidbody.velocity);
+        // A collider on a child of the body limits the body; one with no body passes through.
+        GameObject part = new GameObject("Part");
+        part.transform.SetParent(body.transform);
+        rigidbody.velocity = new Vector3(5f, 0f, 0f);
+        enter.Invoke(zone, new object[] { part.AddComponent<Collider>() });
+        Assert.Equal(Vector3.zero, rigidbody.velocity);
+        enter.Invoke(zone, new object[] { new GameObject("Wall").AddComponent<Collider>() });
 
         RectTransform panel = new GameObject("Panel", typeof(RectTransform)).GetComponent<RectTransform>();
         panel.sizeDelta = new Vector2(100f, 50f);

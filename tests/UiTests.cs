@@ -160,6 +160,21 @@ public class UiTests : HostTest
         Assert.Equal(0f, onEnable.transform.localScale.x, 3);
         Host.Run(1f);
         Assert.Equal(1f, onEnable.transform.localScale.x, 3);
+
+        // With no intro before it, an outro leaves from the object's own place and size.
+        UITransitionAnimation exit = Make<UITransitionAnimation>("Exit", Canvas());
+        Place(exit, new Vector2(0.4f, 0.4f), new Vector2(0.6f, 0.6f));
+        exit.ExecuteIntroWhen = 1;
+        exit.OutroAnimation = 3;
+        UITransitionAnimation shrink = Make<UITransitionAnimation>("Shrink");
+        shrink.transform.localScale = new Vector3(2, 2, 1);
+        shrink.OutroAnimation = 7;
+        exit.PlayOutroAnimation();
+        shrink.PlayOutroAnimation();
+        Host.Run(0.2f);
+        Assert.True(shrink.transform.localScale.x > 1f);
+        Host.Run(0.4f);
+        Near(new Vector2(1f, 0.4f), exit.GetComponent<RectTransform>().anchorMin);
     }
 
     [Fact]
@@ -295,6 +310,47 @@ public class UiTests : HostTest
         Near(new Vector2(200, 120), container.rect.size);
         Near(new Vector2(0, 480), container.GetPositionIgnoringAnchorsAndPivot());
         Near(new Vector2(0, 480), container.GetPositionIgnoringAnchorsAndPivot() + low.GetPositionIgnoringAnchorsAndPivot());
+
+        // Fitting the width too, a child anchored at the middle keeps its place.
+        fitter.AdjustWidth = true;
+        RectTransform middle = Pixels(Make<Image>("Middle", container), new Vector2(60, 0), new Vector2(50, 50));
+        middle.anchorMin = middle.anchorMax = new Vector2(0.5f, 0);
+        Host.Step();
+        Host.Step();
+        Host.Step();
+        Near(new Vector2(210, 120), container.rect.size);
+        Near(new Vector2(160, 0), middle.GetPositionIgnoringAnchorsAndPivot());
+    }
+
+    [Fact]
+    public void SimpleLayoutGroupLimitsTheItemsOfEachRowOrColumn()
+    {
+        RectTransform canvas = Canvas();
+        Vector2[][] expected =
+        {
+            new[] { new Vector2(0, 350), new Vector2(100, 350), new Vector2(0, 290), new Vector2(100, 290), new Vector2(0, 230) },
+            new[] { new Vector2(0, 350), new Vector2(0, 290), new Vector2(100, 350), new Vector2(100, 290), new Vector2(200, 350) },
+        };
+        for (int direction = 0; direction < 2; direction++)
+        {
+            SimpleLayoutGroup layout = Make<SimpleLayoutGroup>("Layout" + direction, canvas);
+            RectTransform container = Pixels(layout, Vector2.zero, new Vector2(400, 400));
+            layout.SpreadDirection = direction;
+            layout.CenterContent = layout.RelativeItemsDistance = false;
+            layout.ItemsDistance = new Vector2(10, 10);
+            layout.LimitColumns = layout.LimitRows = true;
+            layout.MaxColumns = layout.MaxRows = 2;
+            RectTransform[] items = new RectTransform[5];
+            for (int i = 0; i < 5; i++)
+            {
+                items[i] = Pixels(Make<Image>("Item" + i, container), Vector2.zero, new Vector2(90, 50));
+            }
+            Host.Step();
+            for (int i = 0; i < 5; i++)
+            {
+                Near(expected[direction][i], items[i].GetPositionIgnoringAnchorsAndPivot());
+            }
+        }
     }
 
     [Fact]
@@ -364,11 +420,15 @@ public class UiTests : HostTest
         Set(swap, "_image", icon);
         Set(swap, "_on", on);
         Set(swap, "_off", off);
-        toggleRoot.SetActive(true);
         toggle.isOn = true;
+        toggleRoot.SetActive(true);
         Assert.Same(on, icon.sprite);
         toggle.isOn = false;
         Assert.Same(off, icon.sprite);
+        toggleRoot.SetActive(false);
+        toggle.isOn = true;
+        toggleRoot.SetActive(true);
+        Assert.Same(on, icon.sprite);
 
         AspectRatioFitterUpdater updater = Make<AspectRatioFitterUpdater>("Picture");
         RawImage raw = updater.gameObject.AddComponent<RawImage>();
@@ -421,6 +481,9 @@ public class UiTests : HostTest
         int started = 0, ended = 0;
         panel.OnInteractionStart = () => started++;
         panel.OnInteractionEnd = () => ended++;
+        DragableUI other = Make<DragableUI>("Other", canvas);
+        Host.Step();
+        Object.Destroy(other.gameObject);
         Host.Step();
 
         Host.SetTouches(Finger(540, 960));

@@ -409,8 +409,9 @@ namespace EnhancedScrollerDemos.Merged
         {
             var delete = (RowData)data;
             // Set when the deleted item is the first thumbnail of the first group, which is the
-            // first path in the descending sort.
-            AppData.ShouldUpdateThumbnail = (delete == _dataGroups[0].Thumbnails[0]);
+            // first path in the descending sort. Later deletes keep it set until SelfieView has
+            // reloaded its thumbnail.
+            AppData.ShouldUpdateThumbnail |= (delete == _dataGroups[0].Thumbnails[0]);
             // Remove runs inside the predicate, so the search stops at the first group that
             // actually held the item, and the item is removed at most once.
             var datagroup = _dataGroups.FirstOrDefault(g => g.Thumbnails.Remove(delete));

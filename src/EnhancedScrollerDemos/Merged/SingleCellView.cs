@@ -75,7 +75,8 @@ namespace EnhancedScrollerDemos.Merged
                 _videoIndicator.SetActive(_data != null && _data.IsImage == false);
 
             // Setting isOn raises onValueChanged when the value differs, so OnSelectionChanged
-            // writes the same state back and notifies SelectionChangeDelegate.
+            // writes the same state back and notifies SelectionChangeDelegate. With no data it
+            // has nothing to write or report.
             _toggle.isOn = _data != null && _data.IsSelected;
         }
 
@@ -90,6 +91,7 @@ namespace EnhancedScrollerDemos.Merged
 
         private void OnSelectionChanged(bool isOn)
         {
+            if (_data == null) return;
             _data.IsSelected = isOn;
             if (SelectionChangeDelegate != null) SelectionChangeDelegate(_data, isOn);
         }

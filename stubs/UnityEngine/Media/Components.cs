@@ -40,5 +40,10 @@ namespace UnityEngine
 
     public class Collider : Component
     {
+        /// <summary>The body this collider moves with: a Rigidbody on its object or the nearest parent, or null.</summary>
+        public Rigidbody attachedRigidbody
+        {
+            get { return gameObject.GetComponentInParent<Rigidbody>(); }
+        }
     }
 }
