@@ -21,6 +21,13 @@ public class ActiveTrasitionOnScreenOut : MonoBehaviour
         }
     }
 
+    private void OnDestroy()
+    {
+        // A scene unloaded without a close request must not leave this handler on the persistent
+        // navigator.
+        AppNavigation.Instance.OnCloseSceneRequested -= OnCloseTransitionRequested;
+    }
+
     // Update is called once per frame
     void Update()
     {

@@ -350,6 +350,7 @@ public class FeedController : MonoBehaviour
         _imageDownloader.Clear();
 
         var count = 0;
+        totalVideos = 0;
 
         // Dismissed ids use up slots. With a limit of 9 and 2 dismissed ids there are 7 slots. A
         // result of zero or less creates no items.

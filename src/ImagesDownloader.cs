@@ -92,13 +92,17 @@ public class ImagesDownloader : MonoBehaviour
         WWW www = new WWW(imagesUrlToLoad[currentImageIndex]);
         yield return www;
 
-        // On error the index does not advance and the chain stops. Calling LoadImage again retries
-        // the same image.
+        // On error the index does not advance: the chain stops, or with TryToDownloadAgainOnError
+        // set, LoadImage retries the same image.
         if (!string.IsNullOrEmpty(www.error))
         {
             if (this.OnDownloadError != null)
             {
                 OnDownloadError(true);
+            }
+            if (TryToDownloadAgainOnError)
+            {
+                LoadImage();
             }
         }
         else
@@ -125,5 +129,6 @@ public class ImagesDownloader : MonoBehaviour
             currentImageIndex++;
             LoadImage();
         }
+        www.Dispose();
     }
 }

@@ -70,7 +70,8 @@ public class RequestGetOld
 		if (string.IsNullOrEmpty(WWWRequest.error))
 		{
 			ResponseText = WWWRequest.text;
-			ResponseTexture = WWWRequest.textureNonReadable;
+			// A texture is built only when a texture callback takes it, as nothing here destroys it.
+			ResponseTexture = OnResponseTexture != null ? WWWRequest.textureNonReadable : null;
 			ResponseBytes = WWWRequest.bytes;
 
 			// An audio clip is built only when an audio callback was given.

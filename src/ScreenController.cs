@@ -96,6 +96,8 @@ public class ScreenController : MonoBehaviour
         // re-enter this branch.
         if (scene.name.Equals(_mainAppScene) && mode == LoadSceneMode.Single)
         {
+            // The Single load unloaded the scene opened before, so none is current any more.
+            _currentScene = string.Empty;
             if (_showSetUpAfterCameraCheck)
             {
                 OpenScene(_setUpScene);
@@ -115,9 +117,9 @@ public class ScreenController : MonoBehaviour
 
     public void OpenScene(string _scene, float delayToClose = 0)
     {
-        // The first call loads at once, synchronously, and ignores delayToClose. Later calls load
-        // the new scene additively and unload the old one when it completes, so both exist
-        // briefly.
+        // The first call after a Single load of Camera loads at once, synchronously, and ignores
+        // delayToClose. Later calls load the new scene additively and unload the old one when it
+        // completes, so both exist briefly.
         if (string.IsNullOrEmpty(_currentScene))
         {
             _currentScene = _scene;

@@ -21,6 +21,7 @@ public static class YouTube
 
 		// parse response from YouTube
 		var response = ParseMap(www.text, '&', '=');
+		www.Dispose();
 
 		
 		// loookup available streams
@@ -33,8 +34,8 @@ public static class YouTube
 				var streamMap = ParseMap(stream, '&', '=');
 
 				// Only itag "18" is played. If no stream has it, nothing plays and the coroutine
-				// ends quietly, and an entry without "itag" throws.
-				if (streamMap["itag"] == "18")
+				// ends quietly; an entry without "itag" is passed over.
+				if (streamMap.TryGetValue("itag", out var itag) && itag == "18")
 				{
 					Handheld.PlayFullScreenMovie(streamMap["url"], Color.black);
 
@@ -64,9 +65,13 @@ public static class YouTube
 		var lines = input.Split(new[] { lineSeparator });
 		foreach (var line in lines)
 		{
-			// Every segment must contain the separator. A missing one gives -1 here and Substring
-			// throws, and a repeated key makes Add throw.
+			// A segment without the separator (an empty or failed reply has one) is skipped, and a
+			// repeated key makes Add throw.
 			var index = line.IndexOf(kvSeparator);
+			if (index < 0)
+			{
+				continue;
+			}
 			// Values are URL-unescaped, while keys are kept as is.
 			response.Add(line.Substring(0, index), WWW.UnEscapeURL(line.Substring(index + 1)));
 		}

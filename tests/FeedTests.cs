@@ -249,6 +249,20 @@ public class FeedTests : HostTest
         Assert.StartsWith("https://media.example/media/", _video.Player.url);
         Assert.True(StepUntil(() => _video.Player.isPrepared));
         Assert.Equal(1f, _video.VideoDurationInSeconds);
+
+        RectTransform plane = _video._videoPlane;
+        Vector2[] portrait = { plane.sizeDelta, plane.anchoredPosition };
+        _video.ChangeMode();
+        Host.Run(0.5f);
+        Assert.Equal(0.7f, _video._closeButton.localScale.x, 3);
+        _video.ChangeMode();
+        Host.SetDeviceOrientation(DeviceOrientation.LandscapeLeft);
+        Host.Run(0.5f);
+        Assert.Equal(0.7f, _video._closeButton.localScale.x, 3);
+        Host.SetDeviceOrientation(DeviceOrientation.Portrait);
+        Host.Run(0.5f);
+        Assert.Equal(1f, _video._closeButton.localScale.x, 3);
+        Assert.Equal(portrait, new[] { plane.sizeDelta, plane.anchoredPosition });
     }
 
     [Fact]

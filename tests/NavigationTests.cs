@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using Firebase.Analytics;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -45,5 +46,20 @@ public class NavigationTests : HostTest
         navigation.LoadPermissionGranted();
         Host.Run(0.3f);
         Assert.Equal(new[] { "Camera", "Feeds", "Mirror" }, new[] { SceneManager.GetSceneAt(0).name, SceneManager.GetSceneAt(1).name, SceneManager.GetSceneAt(2).name });
+    }
+
+    [Fact]
+    public void OlderScreenControllerOpensSetUpOnEveryCameraLoadWhileAskedTo()
+    {
+        PlayerPrefs.SetInt("HasSetUp", 1);
+        PlayerPrefs.Save();
+        ScreenController screens = new GameObject("ScreenController").AddComponent<ScreenController>();
+        screens.LoadSetUp();
+        for (int i = 0; i < 2; i++)
+        {
+            screens.LoadPermissionGranted();
+            Host.Run(0.3f);
+            Assert.Equal(new[] { "Camera", "FaceAnalizer" }, Enumerable.Range(0, SceneManager.sceneCount).Select(n => SceneManager.GetSceneAt(n).name));
+        }
     }
 }

@@ -199,6 +199,12 @@ public class UiTests : HostTest
         navigation.OpenScene("Settings");
         Host.Run(0.3f);
         Assert.All(groups, g => Assert.Equal(1f, g.alpha));
+
+        Make<ActiveTrasitionOnScreenOut>("Unloaded");
+        Host.Step();
+        navigation.LoadPermissionsCheck();
+        Host.Run(0.2f);
+        Assert.Null(Get<System.Action>(navigation, "OnCloseSceneRequested"));
     }
 
     [Fact]

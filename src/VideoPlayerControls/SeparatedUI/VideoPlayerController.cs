@@ -122,6 +122,7 @@ namespace VideoPlayerControls.SeparatedUI
 
             Player.url = url;
             Player.Play();
+            Player.prepareCompleted -= OnPreparedCompled;
             Player.prepareCompleted += OnPreparedCompled;
 
         }
@@ -155,13 +156,14 @@ namespace VideoPlayerControls.SeparatedUI
             Debug.Log("Response: " + www.text);
 
             var response = ParseMap(www.text, '&', '=');
+            www.Dispose();
             if (response.ContainsKey("url_encoded_fmt_stream_map"))
             {
                 var streamList = response["url_encoded_fmt_stream_map"].Split(',');
                 foreach (var stream in streamList)
                 {
                     var streamMap = ParseMap(stream, '&', '=');
-                    if (streamMap["itag"] == "18") //18
+                    if (streamMap.TryGetValue("itag", out var itag) && itag == "18") //18
                     {
                         Handheld.PlayFullScreenMovie(streamMap["url"], Color.black);
                         if (Application.platform == RuntimePlatform.Android)
@@ -175,7 +177,7 @@ namespace VideoPlayerControls.SeparatedUI
         }
 
         /// <summary>
-        /// Splits "a=1&amp;b=x%20y" into {a:"1", b:"x y"}. Every part must contain kvSeparator and
+        /// Splits "a=1&amp;b=x%20y" into {a:"1", b:"x y"}. A part without kvSeparator is skipped;
         /// keys must be unique, since Dictionary.Add throws on a duplicate.
         /// </summary>
         static Dictionary<string, string> ParseMap(string input, char lineSeparator, char kvSeparator)
@@ -185,6 +187,7 @@ namespace VideoPlayerControls.SeparatedUI
             foreach (var part in parts)
             {
                 var idx = part.IndexOf(kvSeparator);
+                if (idx < 0) { continue; }
                 output.Add(part.Substring(0, idx), WWW.UnEscapeURL(part.Substring(idx + 1)));
             }
             return output;
@@ -277,6 +280,7 @@ namespace VideoPlayerControls.SeparatedUI
                 if (Input.deviceOrientation != DeviceOrientation.Unknown)
                 {
                     bool manualLandscape = false;
+                    bool wasPortrait = IsPortrait;
 
                     // Flat on a table gives no rotation hint, so the screen's aspect decides:
                     // wider than tall counts as landscape.
@@ -305,9 +309,10 @@ namespace VideoPlayerControls.SeparatedUI
                         IsPortrait = false;
                     }
 
+                    // Only a turn of the device changes the layout, so a manual ChangeMode holds.
                     // LandScapeMode flips at once so this branch fires once per turn, while the
                     // layout itself changes 0.2 s later in the coroutine.
-                    if (!IsPortrait && !LandScapeMode)
+                    if (!IsPortrait && wasPortrait && !LandScapeMode)
                     {
                         _dragleableUI.enabled = false;
                         StartCoroutine(DelayToChangeToLandscapet());
@@ -315,7 +320,7 @@ namespace VideoPlayerControls.SeparatedUI
                     }
                     else
                     {
-                        if (IsPortrait && LandScapeMode)
+                        if (IsPortrait && !wasPortrait && LandScapeMode)
                         {
                            
                             StartCoroutine(DelayToChangeToPortrait());
@@ -379,8 +384,8 @@ namespace VideoPlayerControls.SeparatedUI
             LandScapeMode = true;
         }
         /// <summary>
-        /// Restores the values captured in Awake; sizeDelta is set last, so it decides the final
-        /// size.
+        /// Restores the values captured in Awake; sizeDelta is set after the offsets, so it decides
+        /// the final size.
         /// </summary>
         public void SetPortraitMode()
         {
@@ -401,6 +406,8 @@ namespace VideoPlayerControls.SeparatedUI
             _videoPlane.anchorMax = videoPlaneinitAnchorMax;
             _videoPlane.anchorMin = videoPlaneinitAnchorMin;
              _videoPlane.offsetMax = _videoPlaneInitOffSetMax;
+            _videoPlane.sizeDelta = InitVideoPlaneSizeDelta;
+            _videoPlane.anchoredPosition = _videoPlaneInitAnchoredPos;
             LandScapeMode = false;
         }
 

@@ -79,6 +79,11 @@ namespace VideoPlayerControls.SeparatedUI
 			this._wasVideoReady = false;
 			this._fireVideoReady = false;
 			this._player.loopPointReached += this.NotifyVideoEnd;
+			// OnDisable dropped the handler of a pending seek, so that seek ends here.
+			if (this._seekFrame != -1)
+			{
+				this.OnSeekCompleted(this._player);
+			}
 		}
 
 		private void OnDisable()
