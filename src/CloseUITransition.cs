@@ -22,6 +22,15 @@ public class CloseUITransition : MonoBehaviour
 		}
 	}
 
+	void OnDestroy ()
+	{
+		// A scene unloaded without a close request leaves no handler on the persistent navigator.
+		if( AppNavigation.Instance != null )
+		{
+			AppNavigation.Instance.OnCloseSceneRequested -= OnClosedRequested;
+		}
+	}
+
 	private void OnClosedRequested()
 	{
 		// The handler unsubscribes first, so each object plays its outros at most once.

@@ -21,6 +21,12 @@ public class HeaderView : MonoBehaviour
         _stepDescriptionText.text = description;
     }
 
+    private void OnDestroy()
+    {
+        // A scene unloaded without a close request leaves no handler on the persistent navigator.
+        AppNavigation.Instance.OnCloseSceneRequested -= OnCloseSceneRequested;
+    }
+
     private void OnCloseSceneRequested()
     {
         // Unsubscribes before the outro, so a second close request cannot replay it.

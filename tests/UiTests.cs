@@ -215,7 +215,11 @@ public class UiTests : HostTest
         Host.Run(0.3f);
         Assert.All(groups, g => Assert.Equal(1f, g.alpha));
 
-        Make<ActiveTrasitionOnScreenOut>("Unloaded");
+        GameObject unloaded = Make<TextMeshProUGUI>("Unloaded").gameObject;
+        unloaded.AddComponent<ActiveTrasitionOnScreenOut>();
+        unloaded.AddComponent<CloseUITransition>();
+        Set(unloaded.AddComponent<HeaderView>(), "_stepNumText", unloaded.GetComponent<TextMeshProUGUI>());
+        Set(unloaded.GetComponent<HeaderView>(), "_stepDescriptionText", unloaded.GetComponent<TextMeshProUGUI>());
         Host.Step();
         navigation.LoadPermissionsCheck();
         Host.Run(0.2f);
