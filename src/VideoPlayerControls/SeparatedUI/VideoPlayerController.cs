@@ -187,7 +187,10 @@ namespace VideoPlayerControls.SeparatedUI
             foreach (var part in parts)
             {
                 var idx = part.IndexOf(kvSeparator);
-                if (idx < 0) { continue; }
+                if (idx < 0)
+                {
+                    continue;
+                }
                 output.Add(part.Substring(0, idx), WWW.UnEscapeURL(part.Substring(idx + 1)));
             }
             return output;
